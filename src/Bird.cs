@@ -141,3 +141,8 @@ public class Bird : FContainer
 		}
 	}
 }
+
+public enum BirdStates
+{
+	Idle, Flying, Done
+}

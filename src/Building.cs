@@ -740,7 +740,7 @@ public class Building : FContainer
 		
 		foreach(Bird bird in _birds.objects)
 		{
-			if(bird.state == BirdStates.Still)
+			if(bird.state == BirdStates.Idle)
 			{
 				Rect birdRect = RXRectExtensions.CloneAndOffset(bird.hitRect, bird.x, bird.y + this.y);
 				if(RXRectExtensions.CheckIntersect(fireRect, birdRect))

@@ -338,7 +338,7 @@ public class DialogStats : Dialog
 		{
 			SocialManager.instance.Update(FiredUpMain.time);
 			
-			if (SocialManager.instance.state == ShareState.Idle)
+			if (SocialManager.instance.state == SocialManagerStates.Idle)
 			{
 				_sharing = false;
 				

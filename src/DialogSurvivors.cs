@@ -359,7 +359,7 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 		{
 			SocialManager.instance.Update(FiredUpMain.time);
 			
-			if (SocialManager.instance.state == SocialManager.SocialManagerStates.Idle)
+			if (SocialManager.instance.state == SocialManagerStates.Idle)
 			{
 				_sharing = false;
 				_dialogShare.Hide(DialogAnimations.GrowShrinkAlpha);

@@ -17,7 +17,7 @@ public class DialogYesNo : Dialog
 	private FButton _buttonNo;
 	private FButton _buttonYes;
 	
-	public DialogYesNo(string header, string text, string yes, string no) : base("DialogYesNo")
+	public DialogYesNo(string header, string text, string yes, string no = null) : base("DialogYesNo")
 	{		
 		_darkenBackground = true;
 		_darkenColor = Defines.DIALOG_DARKEN_COLOR;

@@ -185,3 +185,13 @@ public class Fire : FContainer
 		}
 	}
 }
+
+public enum FireStates
+{
+	Normal, Dousing, Done
+}
+
+public enum FireTypes
+{
+	Normal, Hot
+}

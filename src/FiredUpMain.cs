@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 public class FiredUpMain : MonoBehaviour 
 {
@@ -291,6 +290,12 @@ public class FiredUpMain : MonoBehaviour
 	
 	void OnEnable()
 	{
+		AdsManager.instance.OnEnable();
+	}
+
+	void OnDisable()
+	{
+		AdsManager.instance.OnDisable();
 	}
 	
 	void OnApplicationFocus(bool focusStatus)

@@ -43,6 +43,7 @@ public class Fireman : FContainer {
 	
 	public float _velocityX;
 	public float _velocityY;
+	public Vector2 io;
 	
 	public Rect hitRect;
 	
@@ -453,4 +454,9 @@ public class Fireman : FContainer {
 		
 	}
 	
+}
+
+public enum FiremanStates
+{
+	Idle, Flying, Burned
 }

@@ -119,3 +119,13 @@ public class Floater : FLabelShadow {
 	}
 	
 }
+
+public enum FloaterStates
+{
+	Appearing, Floating, Disappearing, Done
+}
+
+public enum FloaterTypes
+{
+	Building, Survivor
+}

@@ -473,3 +473,8 @@ public class Game : FContainer {
 	}
 	
 }
+
+public enum GameStates
+{
+	Idle, Waiting, Playing, Game_Over
+}

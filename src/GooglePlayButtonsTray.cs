@@ -148,3 +148,8 @@ public class GooglePlayButtonsTray : FContainer
 		get {return _state;}
 	}
 }
+
+public enum GooglePlayButtonsTrayStates
+{
+	Closed, Appearing, Open, Disappearing
+}

@@ -157,3 +157,8 @@ public class Helicopter : FContainer {
 	}
 	
 }
+
+public enum HelicopterStates
+{
+	None, Idle, InBound, Flying, Done
+}

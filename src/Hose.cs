@@ -254,3 +254,8 @@ public class Hose : FContainer
 
 	#endregion
 }
+
+public enum HoseModes
+{
+	None, Idle, Empty, Full
+}

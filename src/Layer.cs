@@ -74,3 +74,12 @@ public class Layer : FContainer
 		get{ return (int)_background.height; }
 	}
 }
+
+/// <summary>
+/// Bottom is the ground the building starts on, the road: Building relights fires from below only
+/// once that layer has been recycled.
+/// </summary>
+public enum LayerTypes
+{
+	Road, Pavement, Entrance, Brick, Bottom = Road
+}

@@ -7,6 +7,7 @@ using UnityEngine;
 /// </summary>
 public class Medal : FSpacer
 {
+	public enum RankStates { BRONZE, SILVER, GOLD, DIAMOND }
 	ParticleSystems _particleSystem;
 	FContainer _particleLayerBottom;
 	FContainer _particleLayerTop;
@@ -272,4 +273,9 @@ public class Medal : FSpacer
 	}
 
 	#endregion
+}
+
+public enum MedalStates
+{
+	Idle, Delay, Dropping, Shake, Done
 }

@@ -64,3 +64,8 @@ public class Page : FContainer
 		get {return _bottomY;}
 	}
 }
+
+public enum PageTypes
+{
+	None, LoadingPage, GamePage
+}

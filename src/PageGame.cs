@@ -554,7 +554,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			if(ScoresAndAchievementsManager.instance.connected)
 			{
 				// Presses while the tray is in any other state are ignored.
-				if(_googlePlayButtonsTray.state == GooglePlayButtonsTrayStates.Idle)
+				if(_googlePlayButtonsTray.state == GooglePlayButtonsTrayStates.Closed)
 				{
 					_googlePlayButtonsTray.Open(_buttonGooglePlay.x, _buttonGooglePlay.y);
 				}
@@ -997,7 +997,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 
 		// To Go?
 		FreeGiftManager.instance.Update();
-		if(Stats.instance.coinsBalance > 0 && Stats.instance.coinsBalance < 100 && SurvivorData.instance.CountUnlockedSurvivors() < SurvivorData.instance.CountUnlockedSurvivors())
+		if(Stats.instance.coinsBalance > 0 && Stats.instance.coinsBalance < 100 && SurvivorData.instance.CountUnlockedSurvivors() < SurvivorData.instance.GetSurvivorCount())
 		{
 			int lastToGoLevel = (int)(Stats.instance.lastToGoDisplayedAt * 0.1f);
 			int currentToGoLevel = (int)(Stats.instance.coinsBalance * 0.1f);

@@ -168,3 +168,13 @@ public class ScoresAndAchievementsManager
 	public int friendRank { get { return _friendRank; } }
 	public int globalRank { get { return _globalRank; } }
 }
+
+public enum ScoreLoadStates
+{
+	None, LocalScore, FriendsScores, GlobalScores, Done, Error
+}
+
+public enum ScorePostStates
+{
+	None, Done, Error
+}

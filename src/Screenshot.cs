@@ -160,3 +160,8 @@ public class Screenshot : FContainer
 		}
 	}
 }
+
+public enum ScreenshotStates
+{
+	Idle, Waiting, Ready, Error
+}

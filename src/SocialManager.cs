@@ -90,3 +90,8 @@ public class SocialManager : FNode
 		}
 	}
 }
+
+public enum SocialManagerStates
+{
+	Idle, Delay, Waiting_For_Screenshot, Posting, Done
+}

@@ -181,3 +181,8 @@ public class Survivor : FContainer
 
 	#endregion
 }
+
+public enum SurvivorStates
+{
+	Delay, Appearing, Idle
+}

@@ -203,3 +203,8 @@ public class Tutorial : FSpacer {
 		}
 	}
 }
+
+public enum TutorialTypes
+{
+	Normal, Normal_With_Text, Save_People
+}

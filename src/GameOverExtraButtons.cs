@@ -1,0 +1,4 @@
+public enum GameOverExtraButtons
+{
+	None, FreeGift, Gift, NextFreeGift, WatchVideo, Unlock, ToGo
+}
