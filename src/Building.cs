@@ -400,7 +400,7 @@ public class Building : FContainer
 		{
 			_currentPathColumn = NMRandom.Int((int)Mathf.Ceil(2.5f));
 			_currentPathDir *= -1;
-			if(_currentPathColumn > 1 && _newFires[1])
+			if(_currentPathColumn > 1 && _newFires[1] && !_oldSurvivors[2])
 			{
 				_newFires[1] = false;
 				_newFires[2] = true;
@@ -410,7 +410,7 @@ public class Building : FContainer
 		{
 			_currentPathColumn = 4 - NMRandom.Int((int)Mathf.Ceil(2.5f));
 			_currentPathDir *= -1;
-			if(_currentPathColumn < 3 && _newFires[3])
+			if(_currentPathColumn < 3 && _newFires[3] && !_oldSurvivors[2])
 			{
 				_newFires[3] = false;
 				_newFires[2] = true;

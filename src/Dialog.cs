@@ -75,6 +75,13 @@ public class Dialog : FContainer
 		_hiding = true;
 		_opened = false;
 		_animationTimeLeft = HIDE_TIME;
+
+		// A hidden dialog may stay in its parent (the coins message in the survivors list does), so
+		// its backdrop stops taking touches now.
+		if (_backdrop != null)
+		{
+			_backdrop.DisableSingleTouch();
+		}
 	}
 
 	/// <summary>

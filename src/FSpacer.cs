@@ -122,7 +122,8 @@ public class FSpacer : FContainer
 	/// </summary>
 	public static Rect GetLocalRect(FNode node)
 	{
-		if (node is FSpacer) return ((FSpacer)node).bounds;
+		FSpacer spacer = node as FSpacer;
+		if (spacer != null) return new Rect(-spacer._width * 0.5f, -spacer._height * 0.5f, spacer._width, spacer._height);
 		if (node is FSprite) return ((FSprite)node).localRect;
 		if (node is FLabel) return ((FLabel)node).textRect;
 		if (node is FLabelShadow) return ((FLabelShadow)node).textRect;
@@ -184,10 +185,11 @@ public class FSpacer : FContainer
 	}
 
 	/// <summary>
-	/// The unscaled layout area, centred on the origin.
+	/// The unscaled layout area measured from its lower-left corner: (0, 0) to (width, height).
+	/// ScoresGraph tests touches moved to that corner against it.
 	/// </summary>
 	public Rect bounds
 	{
-		get { return new Rect(-_width * 0.5f, -_height * 0.5f, _width, _height); }
+		get { return new Rect(0f, 0f, _width, _height); }
 	}
 }

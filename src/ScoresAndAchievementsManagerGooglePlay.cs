@@ -83,7 +83,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
 	{
 		switch (achievement)
 		{
-			case Achievements.Good_Start: 	return "ACHIEVEMENT_ID_GOLD_START";
+			case Achievements.Good_Start: 	return "ACHIEVEMENT_ID_GOOD_START";
 			case Achievements.Bronze_Start: return "ACHIEVEMENT_ID_BRONZE_START";
 			case Achievements.Silver_Start: return "ACHIEVEMENT_ID_SILVER_START";
 			case Achievements.Gold_Start: 	return "ACHIEVEMENT_ID_GOLD_START";

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Every test here drives the game through one process-wide engine, so none may run in parallel.
@@ -26,6 +27,14 @@ public class HostRun
 		int start = output.GetStringBuilder().Length;
 		host.Run("screen");
 		return output.ToString().Substring(start);
+	}
+
+	// Taps the n-th button (by element name) or label (by text) that `screen` lists, at its printed position.
+	public HostRun Tap(string name, int n = 0)
+	{
+		MatchCollection found = Regex.Matches(Screen(), "(?:button |label \")" + Regex.Escape(name) + "\"? \\(([-\\d.]+), ([-\\d.]+)\\)");
+		Assert.True(found.Count > n, "not on screen: " + name);
+		return Run("tap " + found[n].Groups[1].Value + " " + found[n].Groups[2].Value);
 	}
 
 	public HostRun Run(params string[] lines)

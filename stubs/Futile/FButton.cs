@@ -9,7 +9,6 @@ public class FButton : FContainer, FSingleTouchableInterface
 {
 	protected FSprite _sprite;
 	protected FLabel _label;
-	protected string _upElementName;
 	protected FAtlasElement _upElement, _downElement;
 	protected bool _hasColors;
 	protected Color _upColor = Color.white, _downColor = Color.white;
@@ -33,7 +32,6 @@ public class FButton : FContainer, FSingleTouchableInterface
 
 	protected FButton(FSprite sprite, string upElementName, string downElementName)
 	{
-		_upElementName = upElementName;
 		_sprite = sprite;
 		_upElement = sprite.element;
 		if (downElementName != null && downElementName != upElementName) _downElement = Futile.atlasManager.GetElementWithName(downElementName);
@@ -134,7 +132,7 @@ public class FButton : FContainer, FSingleTouchableInterface
 			minX = Math.Min(minX, g.x); maxX = Math.Max(maxX, g.x);
 			minY = Math.Min(minY, g.y); maxY = Math.Max(maxY, g.y);
 		}
-		return "button " + _upElementName + " " + PositionText() + " hit x " + Round(minX) + ".." + Round(maxX) + " y " + Round(minY) + ".." + Round(maxY);
+		return "button " + _sprite.element.name + " " + PositionText() + " hit x " + Round(minX) + ".." + Round(maxX) + " y " + Round(minY) + ".." + Round(maxY);
 	}
 }
 
