@@ -72,10 +72,10 @@ public static class RXListExtensions
 
 public static class RXVector2Extensions
 {
-	/// <summary>The vector's angle from the x axis, counter-clockwise, in radians.</summary>
+	/// <summary>The vector's angle from the x axis, clockwise like node rotation, in radians.</summary>
 	public static float GetRadians(this Vector2 vector)
 	{
-		return (float)Math.Atan2(vector.y, vector.x);
+		return (float)Math.Atan2(-vector.y, vector.x);
 	}
 }
 
