@@ -140,12 +140,31 @@ public class Dialog : FContainer
 	}
 
 	/// <summary>
-	/// Puts a panel behind a laid-out vertical content spacer, the header (a static child of the
-	/// spacer) in the panel's top band and a close button at its top right. The close button and the
-	/// back key hide the dialog once it is open.
+	/// Adds the vertical content column for AddPanel, with the panel's margins.
 	/// </summary>
-	protected void AddPanel(FSpacer spacer, FLabelShadow header)
+	protected FSpacer AddContentSpacer(float marginSide)
 	{
+		FSpacer spacer = new FSpacer(FSpacerType.Vertical, false);
+		spacer.marginTop = Defines.GUI_SPACING * 2f;
+		spacer.marginBottom = Defines.GUI_SPACING * 3f;
+		spacer.marginLeft = marginSide;
+		spacer.marginRight = marginSide;
+		AddChild(spacer);
+		return spacer;
+	}
+
+	/// <summary>
+	/// Lays out the content spacer and puts a panel behind it, the title in the panel's top band and
+	/// a close button at its top right. The close button and the back key hide the dialog once it is
+	/// open.
+	/// </summary>
+	protected void AddPanel(FSpacer spacer, string title)
+	{
+		spacer.UpdatePositions();
+
+		FLabelShadow header = Effects.CreateHeader(title);
+		spacer.AddStaticChild(header);
+
 		DialogBackground background = new DialogBackground((int)spacer.width, (int)spacer.height);
 		AddChild(background);
 		background.MoveToBack();

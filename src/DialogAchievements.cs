@@ -12,15 +12,7 @@ public class DialogAchievements : Dialog
 		_darkenBackground = true;
 		_darkenColor = Defines.DIALOG_DARKEN_COLOR;
 
-		FSpacer spacer = new FSpacer(FSpacerType.Vertical, false);
-		spacer.marginTop = Defines.GUI_SPACING * 2f;
-		spacer.marginBottom = Defines.GUI_SPACING * 3f;
-		spacer.marginLeft = Defines.GUI_SPACING * 4;
-		spacer.marginRight = Defines.GUI_SPACING * 4;
-		AddChild(spacer);
-
-		FLabelShadow header = Effects.CreateHeader(TextManager.GetInstance().GetText("ACHIEVEMENTS"));
-		spacer.AddStaticChild(header);
+		FSpacer spacer = AddContentSpacer(Defines.GUI_SPACING * 4);
 
 		float lineWidth = Futile.screen.width - Defines.GUI_SPACING * 12;
 
@@ -49,8 +41,6 @@ public class DialogAchievements : Dialog
 			spacer.AddChild(line);
 		}
 
-		spacer.UpdatePositions();
-
-		AddPanel(spacer, header);
+		AddPanel(spacer, TextManager.GetInstance().GetText("ACHIEVEMENTS"));
 	}
 }

@@ -8,22 +8,12 @@ public class DialogCredits : Dialog
 		_darkenBackground = true;
 		_darkenColor = Defines.DIALOG_DARKEN_COLOR;
 
-		FSpacer spacer = new FSpacer(FSpacerType.Vertical, false);
-		spacer.marginTop = Defines.GUI_SPACING * 2f;
-		spacer.marginBottom = Defines.GUI_SPACING * 3f;
-		spacer.marginLeft = Defines.GUI_SPACING * 7;
-		spacer.marginRight = Defines.GUI_SPACING * 7;
-		AddChild(spacer);
-
-		FLabelShadow header = Effects.CreateHeader(TextManager.GetInstance().GetText("CREDITS"));
-		spacer.AddStaticChild(header);
+		FSpacer spacer = AddContentSpacer(Defines.GUI_SPACING * 7);
 
 		FLabelWrap text = new FLabelWrap("Font", TextManager.GetInstance().GetText("CREDITS_TEXT"), Futile.screen.width - Defines.GUI_SPACING * 16);
 		text.color = Defines.TEXT_COLOR;
 		spacer.AddChild(text);
 
-		spacer.UpdatePositions();
-
-		AddPanel(spacer, header);
+		AddPanel(spacer, TextManager.GetInstance().GetText("CREDITS"));
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public static class Effects
@@ -44,7 +43,6 @@ public static class Effects
 	public static void InitEmitter_Medal_Sparkle(ParticleEmitter e, Vector2 position, float radius, int amount)
 	{
 		InitEmitter(e, position, 3 * amount, -1, 0.8f);
-		e.emissionRate = 3 * amount / 0.8f;
 		e.sourcePositionVariance = new Vector2(radius * 0.7f, radius * 0.7f);
 		e.particleLifespanVariance = 0.3f;
 		e.startParticleSize = 0.8f;
@@ -154,5 +152,4 @@ public static class Effects
 		e.rotationEndVariance = 0;
 		e.rotationEaseMethod = EaseMethods.easeMethodLinear;
 	}
-
 }

@@ -8,13 +8,12 @@ public class FLabelShadow : FContainer
 {
 	private FLabel _shadow;
 	private FLabel _label;
-	private float _shadowAlpha = 0.5f;
 
 	public FLabelShadow(string fontName, string text)
 	{
 		_shadow = new FLabel(fontName, text);
 		_shadow.color = Color.black;
-		_shadow.alpha = _shadowAlpha;
+		_shadow.alpha = 0.5f;
 		_shadow.x = 2f;
 		_shadow.y = -2f;
 		AddChild(_shadow);
@@ -47,12 +46,8 @@ public class FLabelShadow : FContainer
 
 	public float shadowAlpha
 	{
-		get { return _shadowAlpha; }
-		set
-		{
-			_shadowAlpha = value;
-			_shadow.alpha = value;
-		}
+		get { return _shadow.alpha; }
+		set { _shadow.alpha = value; }
 	}
 
 	public float shadowOffsetX

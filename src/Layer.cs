@@ -75,10 +75,7 @@ public class Layer : FContainer
 	}
 }
 
-/// <summary>
-/// Bottom is the ground the building starts on, the road: Building relights fires from below only
-/// once that layer has been recycled.
-/// </summary>
+// Bottom is the road the building starts on; Building relights no fires while it is the lowest layer.
 public enum LayerTypes
 {
 	Road, Pavement, Entrance, Brick, Bottom = Road

@@ -48,7 +48,6 @@ public class MessageBar : FContainer
 		_labelText.color = Defines.TEXT_COLOR;
 		_labelText.anchorX = 0f;
 		_labelText.anchorY = 1f;
-		_labelText.scale = 0.8f;
 		AddChild(_labelText);
 
 		isVisible = false;

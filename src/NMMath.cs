@@ -36,7 +36,7 @@ public static class NMMath
 		return Lerp(from, to, Ease(Mathf.Clamp01(t), easeMethod));
 	}
 
-	public static float Ease(float t, EaseMethods easeMethod)
+	static float Ease(float t, EaseMethods easeMethod)
 	{
 		switch (easeMethod)
 		{

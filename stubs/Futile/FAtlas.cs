@@ -65,10 +65,10 @@ public class FAtlasManager
 		AddElement(name, texture.width / Futile.resourceScale, texture.height / Futile.resourceScale);
 	}
 
-	/// <summary>The config file: "lineHeight N", then "code advance" per character.</summary>
+	/// <summary>The config file: "lineHeight N", then "code advance" per character. The rest only matters to drawing.</summary>
 	public void LoadFont(string name, string elementName, string configPath, float offsetX, float offsetY, FTextParams textParams)
 	{
-		FFont font = new FFont(name, textParams);
+		FFont font = new FFont();
 		foreach (string line in ReadLines(configPath))
 		{
 			string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);

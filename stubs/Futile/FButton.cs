@@ -22,13 +22,7 @@ public class FButton : FContainer, FSingleTouchableInterface
 	public event Action<FButton> SignalRelease;
 	public event Action<FButton> SignalReleaseOutside;
 
-	public FButton(string upElementName) : this(upElementName, null, null, null) { }
-
-	public FButton(string upElementName, string downElementName) : this(upElementName, downElementName, null, null) { }
-
-	/// <summary>overElementName and clickSoundName are accepted and unused (no mouse, no sound here).</summary>
-	public FButton(string upElementName, string downElementName, string overElementName, string clickSoundName)
-		: this(new FSprite(upElementName), upElementName, downElementName) { }
+	public FButton(string upElementName) : this(new FSprite(upElementName), upElementName, null) { }
 
 	protected FButton(FSprite sprite, string upElementName, string downElementName)
 	{
@@ -44,26 +38,37 @@ public class FButton : FContainer, FSingleTouchableInterface
 	/// <summary>The touch area in the button's space; until set, the sprite's current bounds.</summary>
 	public Rect hitRect
 	{
-		get
-		{
-			if (_hasHitRect) return _hitRect;
-			Rect r = _sprite.localRect;
-			float x1 = _sprite.x + r.xMin * _sprite.scaleX, x2 = _sprite.x + r.xMax * _sprite.scaleX;
-			float y1 = _sprite.y + r.yMin * _sprite.scaleY, y2 = _sprite.y + r.yMax * _sprite.scaleY;
-			return Rect.MinMaxRect(Math.Min(x1, x2), Math.Min(y1, y2), Math.Max(x1, x2), Math.Max(y1, y2));
-		}
+		get { return _hasHitRect ? _hitRect : Bounds(_sprite.localRect, _sprite.ToParent); }
 		set { _hitRect = value; _hasHitRect = true; }
+	}
+
+	/// <summary>The upright rect around rect's corners moved by map.</summary>
+	private static Rect Bounds(Rect rect, Func<Vector2, Vector2> map)
+	{
+		float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
+		foreach (Vector2 corner in new Vector2[] { new Vector2(rect.xMin, rect.yMin), new Vector2(rect.xMax, rect.yMin), new Vector2(rect.xMin, rect.yMax), new Vector2(rect.xMax, rect.yMax) })
+		{
+			Vector2 p = map(corner);
+			minX = Math.Min(minX, p.x); maxX = Math.Max(maxX, p.x);
+			minY = Math.Min(minY, p.y); maxY = Math.Max(maxY, p.y);
+		}
+		return Rect.MinMaxRect(minX, minY, maxX, maxY);
 	}
 
 	public FLabel label { get { return _label; } }
 
 	public FLabel AddLabel(string fontName, string text, Color color)
 	{
-		if (_label != null) _label.RemoveFromContainer();
-		_label = new FLabel(fontName, text);
-		_label.color = color;
-		AddChild(_label);
-		return _label;
+		return _label = ReplaceLabel(_label, fontName, text, color);
+	}
+
+	protected FLabel ReplaceLabel(FLabel old, string fontName, string text, Color color)
+	{
+		if (old != null) old.RemoveFromContainer();
+		FLabel label = new FLabel(fontName, text);
+		label.color = color;
+		AddChild(label);
+		return label;
 	}
 
 	public void SetColors(Color upColor, Color downColor)
@@ -82,9 +87,9 @@ public class FButton : FContainer, FSingleTouchableInterface
 
 	private bool Contains(FTouch touch)
 	{
-		Rect r = hitRect;
+		Rect r = hitRect.CloneWithExpansion(expansionAmount);
 		Vector2 p = GlobalToLocal(touch.position);
-		return p.x >= r.xMin - expansionAmount && p.x <= r.xMax + expansionAmount && p.y >= r.yMin - expansionAmount && p.y <= r.yMax + expansionAmount;
+		return p.x >= r.xMin && p.x <= r.xMax && p.y >= r.yMin && p.y <= r.yMax;
 	}
 
 	public bool HandleSingleTouchBegan(FTouch touch)
@@ -123,16 +128,8 @@ public class FButton : FContainer, FSingleTouchableInterface
 
 	internal override string Describe()
 	{
-		Rect r = hitRect;
-		float e = expansionAmount;
-		float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
-		foreach (Vector2 corner in new Vector2[] { new Vector2(r.xMin - e, r.yMin - e), new Vector2(r.xMax + e, r.yMin - e), new Vector2(r.xMin - e, r.yMax + e), new Vector2(r.xMax + e, r.yMax + e) })
-		{
-			Vector2 g = LocalToGlobal(corner);
-			minX = Math.Min(minX, g.x); maxX = Math.Max(maxX, g.x);
-			minY = Math.Min(minY, g.y); maxY = Math.Max(maxY, g.y);
-		}
-		return "button " + _sprite.element.name + " " + PositionText() + " hit x " + Round(minX) + ".." + Round(maxX) + " y " + Round(minY) + ".." + Round(maxY);
+		Rect g = Bounds(hitRect.CloneWithExpansion(expansionAmount), LocalToGlobal);
+		return "button " + _sprite.element.name + " " + PositionText() + " hit x " + Round(g.xMin) + ".." + Round(g.xMax) + " y " + Round(g.yMin) + ".." + Round(g.yMax);
 	}
 }
 
@@ -150,12 +147,9 @@ public class FSliceButton : FButton
 
 	public FLabel AddLabelA(string fontName, string text, float scale, float offsetY, Color color)
 	{
-		if (_labelA != null) _labelA.RemoveFromContainer();
-		_labelA = new FLabel(fontName, text);
+		_labelA = ReplaceLabel(_labelA, fontName, text, color);
 		_labelA.scale = scale;
 		_labelA.y = offsetY;
-		_labelA.color = color;
-		AddChild(_labelA);
 		return _labelA;
 	}
 

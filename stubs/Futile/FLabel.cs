@@ -5,41 +5,27 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>The game sets no text parameter, so there is none to keep.</summary>
 public class FTextParams
 {
-	public float lineHeightOffset;
-	public float kerningOffset;
 }
 
 public class FFont
 {
-	public string name;
 	public float lineHeight = 16;
 	internal Dictionary<char, float> advances = new Dictionary<char, float>();
-	public FTextParams textParams;
-
-	public FFont(string name, FTextParams textParams)
-	{
-		this.name = name;
-		this.textParams = textParams ?? new FTextParams();
-	}
 
 	/// <summary>Width of one line of text (no line breaks) in points.</summary>
-	internal float MeasureLine(string line, FTextParams extra)
+	internal float MeasureLine(string line)
 	{
 		float width = 0;
 		foreach (char c in line)
 		{
 			float advance;
 			if (!advances.TryGetValue(c, out advance) && !advances.TryGetValue('?', out advance)) advance = lineHeight * 0.5f;
-			width += advance + textParams.kerningOffset + (extra != null ? extra.kerningOffset : 0);
+			width += advance;
 		}
 		return width;
-	}
-
-	internal float LineHeight(FTextParams extra)
-	{
-		return lineHeight + textParams.lineHeightOffset + (extra != null ? extra.lineHeightOffset : 0);
 	}
 }
 
@@ -47,40 +33,36 @@ public class FLabel : FNode
 {
 	protected FFont _font;
 	protected string _text;
-	protected FTextParams _textParams;
 	protected Color _color = Color.white;
 	protected float _anchorX = 0.5f, _anchorY = 0.5f;
-	protected Rect _textRect;
 
-	public FLabel(string fontName, string text) : this(fontName, text, new FTextParams()) { }
-
-	public FLabel(string fontName, string text, FTextParams textParams)
+	public FLabel(string fontName, string text)
 	{
 		_font = Futile.atlasManager.GetFontWithName(fontName);
-		_textParams = textParams;
 		this.text = text;
 	}
 
 	public string text
 	{
 		get { return _text; }
-		set { _text = value ?? ""; UpdateTextRect(); }
+		set { _text = value ?? ""; }
 	}
 
 	public Color color { get { return _color; } set { _color = value; } }
-	public float anchorX { get { return _anchorX; } set { _anchorX = value; UpdateTextRect(); } }
-	public float anchorY { get { return _anchorY; } set { _anchorY = value; UpdateTextRect(); } }
+	public float anchorX { get { return _anchorX; } set { _anchorX = value; } }
+	public float anchorY { get { return _anchorY; } set { _anchorY = value; } }
 
 	/// <summary>The text's unscaled bounds in local space, anchors applied.</summary>
-	public Rect textRect { get { return _textRect; } }
-
-	private void UpdateTextRect()
+	public Rect textRect
 	{
-		string[] lines = _text.Split('\n');
-		float width = 0;
-		foreach (string line in lines) width = Math.Max(width, _font.MeasureLine(line, _textParams));
-		float height = lines.Length * _font.LineHeight(_textParams);
-		_textRect = new Rect(-_anchorX * width, -_anchorY * height, width, height);
+		get
+		{
+			string[] lines = _text.Split('\n');
+			float width = 0;
+			foreach (string line in lines) width = Math.Max(width, _font.MeasureLine(line));
+			float height = lines.Length * _font.lineHeight;
+			return new Rect(-_anchorX * width, -_anchorY * height, width, height);
+		}
 	}
 
 	internal override string Describe()
@@ -107,7 +89,7 @@ public class FPseudoHtmlText : FContainer
 			foreach (string word in paragraph.Split(' '))
 			{
 				string candidate = line.Length == 0 ? word : line + " " + word;
-				if (line.Length > 0 && font.MeasureLine(candidate, textParams) > maxWidth)
+				if (line.Length > 0 && font.MeasureLine(candidate) > maxWidth)
 				{
 					lines.Add(line);
 					line = word;
@@ -117,13 +99,13 @@ public class FPseudoHtmlText : FContainer
 			lines.Add(line);
 		}
 
-		float lineHeight = font.LineHeight(textParams) + lineSpacingDelta;
-		foreach (string line in lines) _width = Math.Max(_width, font.MeasureLine(line, textParams));
+		float lineHeight = font.lineHeight + lineSpacingDelta;
+		foreach (string line in lines) _width = Math.Max(_width, font.MeasureLine(line));
 		_height = lines.Count * lineHeight;
 		float anchorX = align == PseudoHtmlTextAlign.left ? 0 : align == PseudoHtmlTextAlign.center ? 0.5f : 1;
 		for (int i = 0; i < lines.Count; i++)
 		{
-			FLabel label = new FLabel(fontName, lines[i], textParams);
+			FLabel label = new FLabel(fontName, lines[i]);
 			label.anchorX = anchorX;
 			label.x = (anchorX - 0.5f) * _width;
 			label.y = _height * 0.5f - lineHeight * (i + 0.5f);

@@ -39,7 +39,7 @@ public class FNode
 	}
 
 	// This node's own transform applied to a point in its local space, giving its container's space.
-	private Vector2 ToParent(Vector2 p)
+	internal Vector2 ToParent(Vector2 p)
 	{
 		float rad = -_rotation * Mathf.Deg2Rad;
 		float cos = (float)Math.Cos(rad), sin = (float)Math.Sin(rad);
@@ -162,18 +162,16 @@ public class FContainer : FNode
 {
 	protected List<FNode> _childNodes = new List<FNode>();
 
-	public void AddChild(FNode node) { AddChildAtIndex(node, int.MaxValue); }
-
-	/// <summary>An existing child is only moved; a node from another container is re-parented.</summary>
-	public void AddChildAtIndex(FNode node, int index)
+	/// <summary>An existing child is only moved to the front; a node from another container is re-parented.</summary>
+	public void AddChild(FNode node)
 	{
 		if (node.container == this)
 		{
-			PlaceChild(node, index);
+			PlaceChild(node, int.MaxValue);
 			return;
 		}
 		node.RemoveFromContainer();
-		_childNodes.Insert(Math.Max(0, Math.Min(index, _childNodes.Count)), node);
+		_childNodes.Add(node);
 		node.SetContainer(this);
 		if (stage != null) node.HandleAddedToStage();
 	}
@@ -217,11 +215,9 @@ public class FContainer : FNode
 
 public class FStage : FContainer
 {
-	public string name;
-
+	/// <summary>The name is accepted and unused.</summary>
 	public FStage(string name)
 	{
-		this.name = name;
 		HandleAddedToStage();
 	}
 

@@ -1,6 +1,6 @@
-// Stands in for Futile's FParticleSystem and FParticleDefinition: a fixed pool of particles that
-// move by their speed (plus the system's acceleration) until their lifetime runs out. While on a
-// stage the system advances each frame by Time.deltaTime. Nothing is drawn.
+// Stands in for Futile's FParticleSystem and FParticleDefinition: a fixed pool of particles, each
+// live until its lifetime runs out (counted down by Time.deltaTime each frame while on a stage).
+// Nothing is drawn, so where they move is not kept.
 using System;
 using UnityEngine;
 
@@ -8,7 +8,7 @@ public class FParticleDefinition
 {
 	public FAtlasElement element;
 	public float x, y, speedX, speedY;
-	public float lifetime = 1, delay;
+	public float lifetime = 1;
 	public float startScale = 1, endScale = 1, startRotation, endRotation;
 	public Color startColor = Color.white, endColor = Color.white;
 
@@ -17,16 +17,15 @@ public class FParticleDefinition
 
 public class FParticleSystem : FNode
 {
+	// Live while timeLeft > 0.
 	private class Particle
 	{
-		public bool isActive;
 		public FAtlasElement element;
-		public float x, y, speedX, speedY, timeLeft, delay;
+		public float timeLeft;
 	}
 
 	private Particle[] _particles;
 	private int _nextIndex;
-	private int _availableParticleCount;
 
 	public bool shouldNewParticlesOverwriteExistingParticles = true;
 	public float accelX;
@@ -35,12 +34,19 @@ public class FParticleSystem : FNode
 	{
 		_particles = new Particle[maxParticleCount];
 		for (int i = 0; i < maxParticleCount; i++) _particles[i] = new Particle();
-		_availableParticleCount = maxParticleCount;
 		ListenForUpdate(HandleUpdate);
 	}
 
 	public int maxParticleCount { get { return _particles.Length; } }
-	public int availableParticleCount { get { return _availableParticleCount; } }
+	public int availableParticleCount
+	{
+		get
+		{
+			int count = 0;
+			foreach (Particle p in _particles) if (p.timeLeft <= 0) count++;
+			return count;
+		}
+	}
 
 	/// <summary>Uses a free slot; when none is free, overwrites the oldest particle or drops the new one.</summary>
 	public void AddParticle(FParticleDefinition definition)
@@ -49,56 +55,29 @@ public class FParticleSystem : FNode
 		for (int i = 0; i < _particles.Length && p == null; i++)
 		{
 			Particle candidate = _particles[(_nextIndex + i) % _particles.Length];
-			if (!candidate.isActive) p = candidate;
+			if (candidate.timeLeft <= 0) p = candidate;
 		}
 		if (p == null)
 		{
 			if (!shouldNewParticlesOverwriteExistingParticles || _particles.Length == 0) return;
 			p = _particles[_nextIndex];
 		}
-		else _availableParticleCount--;
 		_nextIndex = (Array.IndexOf(_particles, p) + 1) % _particles.Length;
 
-		p.isActive = true;
 		p.element = definition.element;
-		p.x = definition.x;
-		p.y = definition.y;
-		p.speedX = definition.speedX;
-		p.speedY = definition.speedY;
 		p.timeLeft = definition.lifetime;
-		p.delay = definition.delay;
 	}
 
 	private void HandleUpdate()
 	{
-		float dt = Time.deltaTime;
-		foreach (Particle p in _particles)
-		{
-			if (!p.isActive) continue;
-			if (p.delay > 0)
-			{
-				p.delay -= dt;
-				continue;
-			}
-			p.timeLeft -= dt;
-			if (p.timeLeft <= 0)
-			{
-				p.isActive = false;
-				_availableParticleCount++;
-				continue;
-			}
-			p.speedX += accelX * dt;
-			p.x += p.speedX * dt;
-			p.y += p.speedY * dt;
-		}
+		foreach (Particle p in _particles) if (p.timeLeft > 0) p.timeLeft -= Time.deltaTime;
 	}
 
 	internal override string Describe()
 	{
-		int live = _particles.Length - _availableParticleCount;
-		if (live == 0) return null;
+		int live = _particles.Length - availableParticleCount;
 		foreach (Particle p in _particles)
-			if (p.isActive) return "particles " + p.element.name + " x" + live + " " + PositionText();
+			if (p.timeLeft > 0) return "particles " + p.element.name + " x" + live + " " + PositionText();
 		return null;
 	}
 }

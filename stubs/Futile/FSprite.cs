@@ -1,19 +1,17 @@
 // Stands in for Futile's sprites (FSprite, FSliceSprite, FWipeSprite, FRadialWipeSprite, FShader)
 // and the add-ons FSubSprite, FDrawingSprite and FBicolorSprite. They keep element, size, anchors,
-// colour and their shape parameters; nothing is drawn.
+// colour and the shape parameters the game reads back; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class FShader
 {
-	public static readonly FShader Basic = new FShader("Basic");
-	public static readonly FShader Additive = new FShader("Additive");
-	public static readonly FShader SolidColored = new FShader("SolidColored");
+	public static readonly FShader Basic = new FShader();
+	public static readonly FShader Additive = new FShader();
+	public static readonly FShader SolidColored = new FShader();
 
-	public readonly string name;
-
-	private FShader(string name) { this.name = name; }
+	private FShader() { }
 }
 
 public class FSprite : FNode
@@ -98,18 +96,10 @@ public class FWipeSprite : FSprite
 	public FWipeSprite(string elementName) : base(elementName) { }
 }
 
-/// <summary>Shows percentage (0..1) of the element as a pie from baseAngle (degrees).</summary>
+/// <summary>Would show percentage (0..1) of the element as a pie from baseAngle (degrees); only drawing uses them.</summary>
 public class FRadialWipeSprite : FSprite
 {
-	public bool isClockwise;
-	public float baseAngle, percentage;
-
-	public FRadialWipeSprite(string elementName, bool isClockwise, float baseAngle, float percentage) : base(elementName)
-	{
-		this.isClockwise = isClockwise;
-		this.baseAngle = baseAngle;
-		this.percentage = percentage;
-	}
+	public FRadialWipeSprite(string elementName, bool isClockwise, float baseAngle, float percentage) : base(elementName) { }
 }
 
 /// <summary>Part of an element: subRect in fractions of the element (x, y, width, height).</summary>

@@ -8,10 +8,8 @@ using UnityEngine;
 
 public class FTouch
 {
-	public int fingerId;
 	/// <summary>Global points, origin at the screen centre, y up.</summary>
 	public Vector2 position;
-	public TouchPhase phase;
 }
 
 public interface FCapturedTouchableInterface
@@ -29,7 +27,8 @@ public interface FSingleTouchableInterface : FCapturedTouchableInterface
 public class FTouchManager
 {
 	private List<FSingleTouchableInterface> _targets = new List<FSingleTouchableInterface>();
-	private Dictionary<int, FSingleTouchableInterface> _captured = new Dictionary<int, FSingleTouchableInterface>();
+	// The target that took the touch (the stand-in device has one finger).
+	private FSingleTouchableInterface _captured;
 
 	public void AddSingleTouchTarget(FSingleTouchableInterface target)
 	{
@@ -39,8 +38,7 @@ public class FTouchManager
 	public void RemoveSingleTouchTarget(FSingleTouchableInterface target)
 	{
 		_targets.Remove(target);
-		foreach (int finger in new List<int>(_captured.Keys))
-			if (_captured[finger] == target) _captured.Remove(finger);
+		if (_captured == target) _captured = null;
 	}
 
 	public void Update()
@@ -48,29 +46,27 @@ public class FTouchManager
 		foreach (Touch touch in Input.touches)
 		{
 			FTouch t = new FTouch();
-			t.fingerId = touch.fingerId;
 			t.position = new Vector2((touch.position.x - Screen.width * 0.5f) / Futile.displayScale, (touch.position.y - Screen.height * 0.5f) / Futile.displayScale);
-			t.phase = touch.phase;
 
-			FSingleTouchableInterface owner;
+			FSingleTouchableInterface owner = _captured;
 			if (touch.phase == TouchPhase.Began)
 			{
-				_captured.Remove(t.fingerId);
+				_captured = null;
 				foreach (FSingleTouchableInterface target in TargetsFrontFirst())
 				{
 					if (_targets.Contains(target) && target.HandleSingleTouchBegan(t))
 					{
-						_captured[t.fingerId] = target;
+						_captured = target;
 						break;
 					}
 				}
 			}
-			else if (_captured.TryGetValue(t.fingerId, out owner))
+			else if (owner != null)
 			{
 				if (touch.phase == TouchPhase.Moved) owner.HandleSingleTouchMoved(t);
 				else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 				{
-					_captured.Remove(t.fingerId);
+					_captured = null;
 					if (touch.phase == TouchPhase.Ended) owner.HandleSingleTouchEnded(t);
 					else owner.HandleSingleTouchCanceled(t);
 				}
@@ -82,20 +78,14 @@ public class FTouchManager
 	// the later registered in front.
 	private List<FSingleTouchableInterface> TargetsFrontFirst()
 	{
-		Dictionary<FNode, int> depth = new Dictionary<FNode, int>();
-		int i = 0;
-		foreach (FNode node in Futile.NodesInDrawOrder()) depth[node] = i++;
-		List<KeyValuePair<int, FSingleTouchableInterface>> ordered = new List<KeyValuePair<int, FSingleTouchableInterface>>();
-		for (int r = 0; r < _targets.Count; r++)
-		{
-			FNode node = _targets[r] as FNode;
-			int d;
-			if (node == null || !depth.TryGetValue(node, out d)) d = r - _targets.Count;
-			ordered.Add(new KeyValuePair<int, FSingleTouchableInterface>(d, _targets[r]));
-		}
-		ordered.Sort((a, b) => b.Key.CompareTo(a.Key));
 		List<FSingleTouchableInterface> result = new List<FSingleTouchableInterface>();
-		foreach (KeyValuePair<int, FSingleTouchableInterface> pair in ordered) result.Add(pair.Value);
+		foreach (FNode node in Futile.NodesInDrawOrder())
+		{
+			FSingleTouchableInterface target = node as FSingleTouchableInterface;
+			if (target != null && _targets.Contains(target)) result.Insert(0, target);
+		}
+		for (int r = _targets.Count - 1; r >= 0; r--)
+			if (!result.Contains(_targets[r])) result.Add(_targets[r]);
 		return result;
 	}
 }

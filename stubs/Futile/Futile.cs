@@ -6,9 +6,10 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-public enum FResolutionLevelPickMode { Upwards, Downwards, Closest }
+// The game asks only for these.
+public enum FResolutionLevelPickMode { Downwards }
 
-public enum FResolutionLevelPickDimension { Longest, Shortest }
+public enum FResolutionLevelPickDimension { Longest }
 
 public class FResolutionLevel
 {
@@ -20,8 +21,8 @@ public class FutileParams
 {
 	public List<FResolutionLevel> resLevels = new List<FResolutionLevel>();
 	public bool shouldLerpToNearestResolutionLevel = true;
-	public FResolutionLevelPickMode resolutionLevelPickMode = FResolutionLevelPickMode.Upwards;
-	public FResolutionLevelPickDimension resolutionLevelPickDimension = FResolutionLevelPickDimension.Longest;
+	public FResolutionLevelPickMode resolutionLevelPickMode;
+	public FResolutionLevelPickDimension resolutionLevelPickDimension;
 	public int targetFrameRate = 60;
 
 	/// <summary>The orientation flags are accepted and unused: the stand-in screen does not rotate.</summary>
@@ -46,12 +47,9 @@ public class FutileParams
 public class FScreen
 {
 	public float width, height, halfWidth, halfHeight;
-	public int pixelWidth, pixelHeight;
 
 	public FScreen(int pixelWidth, int pixelHeight, float displayScale)
 	{
-		this.pixelWidth = pixelWidth;
-		this.pixelHeight = pixelHeight;
 		width = pixelWidth / displayScale;
 		height = pixelHeight / displayScale;
 		halfWidth = width * 0.5f;
@@ -91,23 +89,11 @@ public class Futile : MonoBehaviour
 
 	public void Init(FutileParams futileParams)
 	{
+		// Downwards by the longest side: the highest level not above the screen, else the lowest.
 		int w = Screen.width, h = Screen.height;
-		float length = futileParams.resolutionLevelPickDimension == FResolutionLevelPickDimension.Longest ? Math.Max(w, h) : Math.Min(w, h);
-		List<FResolutionLevel> levels = futileParams.resLevels;
-		FResolutionLevel level = levels[levels.Count - 1];
-		switch (futileParams.resolutionLevelPickMode)
-		{
-			case FResolutionLevelPickMode.Downwards:
-				level = levels[0];
-				foreach (FResolutionLevel l in levels) if (l.maxLength <= length) level = l;
-				break;
-			case FResolutionLevelPickMode.Upwards:
-				for (int i = levels.Count - 1; i >= 0; i--) if (levels[i].maxLength >= length) level = levels[i];
-				break;
-			case FResolutionLevelPickMode.Closest:
-				foreach (FResolutionLevel l in levels) if (Math.Abs(l.maxLength - length) < Math.Abs(level.maxLength - length)) level = l;
-				break;
-		}
+		float length = Math.Max(w, h);
+		FResolutionLevel level = futileParams.resLevels[0];
+		foreach (FResolutionLevel l in futileParams.resLevels) if (l.maxLength <= length) level = l;
 
 		displayScale = level.displayScale;
 		if (futileParams.shouldLerpToNearestResolutionLevel) displayScale *= length / level.maxLength;

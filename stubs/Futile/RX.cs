@@ -100,7 +100,6 @@ public class RXScroller
 		_boundsMax = boundsMax;
 	}
 
-	public float boundsMin { get { return _boundsMin; } }
 	public float boundsMax { get { return _boundsMax; } }
 
 	public float GetPos() { return _pos; }

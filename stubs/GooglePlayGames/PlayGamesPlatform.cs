@@ -1,8 +1,8 @@
 // Stands in for the Google Play Games plug-in (PlayGamesPlatform, PlayGamesScore, BasicApi's
 // leaderboard types): a service with one player, the machine's user, who signs in unless
-// PlayGamesPlatform.refuseSignIn is set (the host's --signed-out). Reported scores (best per
-// player) and achievement progress are kept for the session; LoadScores answers from them and the
-// leaderboard and achievement UIs print them.
+// PlayGamesPlatform.refuseSignIn is set (the host's --signed-out). The player's best reported score
+// per leaderboard and achievement progress are kept for the session; LoadScores answers from them
+// and the leaderboard and achievement UIs print them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,13 +11,13 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
-	public enum LeaderboardStart { TopScores, PlayerCentered }
-	public enum LeaderboardCollection { Public, Social }
-	public enum LeaderboardTimeSpan { Daily, Weekly, AllTime }
+	// The game asks only for these.
+	public enum LeaderboardStart { PlayerCentered }
+	public enum LeaderboardCollection { Social }
+	public enum LeaderboardTimeSpan { AllTime }
 
 	public class LeaderboardScoreData
 	{
-		public string Id;
 		public IScore[] Scores;
 		/// <summary>
 		/// The signed-in player's entry; rank 0 and value 0 when they have no score.
@@ -67,22 +67,13 @@ namespace GooglePlayGames
 		/// </summary>
 		public static bool refuseSignIn;
 
-		static PlayGamesPlatform _instance;
-
 		readonly PlayGamesLocalUser _localUser = new PlayGamesLocalUser();
-		// leaderboard id -> user id -> best score
-		readonly Dictionary<string, Dictionary<string, long>> _scores = new Dictionary<string, Dictionary<string, long>>();
+		// leaderboard id -> the player's best score
+		readonly Dictionary<string, long> _scores = new Dictionary<string, long>();
 		// achievement id -> the signed-in player's progress (percent)
 		readonly Dictionary<string, double> _achievements = new Dictionary<string, double>();
 
-		public static PlayGamesPlatform Instance
-		{
-			get
-			{
-				if (_instance == null) _instance = new PlayGamesPlatform();
-				return _instance;
-			}
-		}
+		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
 		public static PlayGamesPlatform Activate()
 		{
@@ -99,30 +90,24 @@ namespace GooglePlayGames
 
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
-			if (!_localUser.authenticated)
-			{
-				callback(false);
-				return;
-			}
-			Dictionary<string, long> board_;
-			if (!_scores.TryGetValue(board, out board_)) _scores[board] = board_ = new Dictionary<string, long>();
-			long best;
-			if (!board_.TryGetValue(_localUser.id, out best) || score > best) board_[_localUser.id] = score;
-			Log("score " + score + " reported to " + board);
-			callback(true);
+			callback(KeepBest(_scores, board, score, "score " + score + " reported to " + board));
 		}
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
-			if (!_localUser.authenticated)
-			{
-				callback(false);
-				return;
-			}
-			double old;
-			if (!_achievements.TryGetValue(achievementID, out old) || progress > old) _achievements[achievementID] = progress;
-			Log("achievement " + achievementID + " at " + progress + "%");
-			callback(true);
+			callback(KeepBest(_achievements, achievementID, progress, "achievement " + achievementID + " at " + progress + "%"));
+		}
+
+		/// <summary>
+		/// Keeps value under key unless a higher one is kept, and logs it; false when not signed in.
+		/// </summary>
+		bool KeepBest<T>(Dictionary<string, T> kept, string key, T value, string logMessage) where T : IComparable<T>
+		{
+			if (!_localUser.authenticated) return false;
+			T old;
+			if (!kept.TryGetValue(key, out old) || value.CompareTo(old) > 0) kept[key] = value;
+			Log(logMessage);
+			return true;
 		}
 
 		public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
@@ -131,19 +116,17 @@ namespace GooglePlayGames
 		}
 
 		/// <summary>
-		/// The board's entries, best first, ranked from 1.
+		/// The board's entries, ranked from 1: the player's best, if any (the only player there is).
 		/// </summary>
-		List<PlayGamesScore> Ranked(string board)
+		PlayGamesScore[] Ranked(string board)
 		{
-			Dictionary<string, long> entries;
-			if (!_scores.TryGetValue(board, out entries)) return new List<PlayGamesScore>();
-			return entries.OrderByDescending(e => e.Value)
-				.Select((e, i) => new PlayGamesScore(e.Key, e.Value, i + 1)).ToList();
+			long best;
+			return _scores.TryGetValue(board, out best) ? new PlayGamesScore[] { new PlayGamesScore(_localUser.id, best, 1) } : new PlayGamesScore[0];
 		}
 
 		/// <summary>
-		/// Every kept score is an all-time best and every player is in the player's circles, so
-		/// collection and time span don't narrow the answer. Null when not signed in.
+		/// Up to rowCount entries around the player's. Every kept score is an all-time best of a
+		/// player in the player's circles. Null when not signed in.
 		/// </summary>
 		public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
 		{
@@ -152,13 +135,10 @@ namespace GooglePlayGames
 				callback(null);
 				return;
 			}
-			List<PlayGamesScore> ranked = Ranked(leaderboardId);
-			int playerIndex = ranked.FindIndex(s => s.userID == _localUser.id);
-			int first = start == LeaderboardStart.PlayerCentered && playerIndex >= 0 ? Math.Max(0, playerIndex - rowCount / 2) : 0;
+			PlayGamesScore[] ranked = Ranked(leaderboardId);
 			LeaderboardScoreData data = new LeaderboardScoreData();
-			data.Id = leaderboardId;
-			data.Scores = ranked.Skip(first).Take(rowCount).ToArray();
-			data.PlayerScore = playerIndex >= 0 ? ranked[playerIndex] : new PlayGamesScore(_localUser.id, 0, 0);
+			data.Scores = ranked.Take(rowCount).ToArray();
+			data.PlayerScore = ranked.Length > 0 ? ranked[0] : new PlayGamesScore(_localUser.id, 0, 0);
 			callback(data);
 		}
 
@@ -169,11 +149,11 @@ namespace GooglePlayGames
 				Engine.output.WriteLine("[Play Games] leaderboard " + leaderboardId + ": not signed in");
 				return;
 			}
-			List<PlayGamesScore> ranked = Ranked(leaderboardId);
-			Engine.output.WriteLine("[Play Games] leaderboard " + leaderboardId + (ranked.Count == 0 ? ": no scores" : ":"));
+			PlayGamesScore[] ranked = Ranked(leaderboardId);
+			Engine.output.WriteLine("[Play Games] leaderboard " + leaderboardId + (ranked.Length == 0 ? ": no scores" : ":"));
 			foreach (PlayGamesScore score in ranked)
 			{
-				Engine.output.WriteLine("  " + score.rank + ". " + (score.userID == _localUser.id ? _localUser.userName : score.userID) + " " + score.formattedValue);
+				Engine.output.WriteLine("  " + score.rank + ". " + _localUser.userName + " " + score.formattedValue);
 			}
 		}
 

@@ -6,34 +6,18 @@ using UnityEngine;
 
 public class UnbiasedTime
 {
-	static UnbiasedTime _instance;
-
-	public static UnbiasedTime Instance
-	{
-		get
-		{
-			if (_instance == null) _instance = new UnbiasedTime();
-			return _instance;
-		}
-	}
-
-	/// <summary>
-	/// True between SessionStart and SessionEnd (the app in front).
-	/// </summary>
-	public bool sessionActive { get; private set; }
+	public static UnbiasedTime Instance { get; } = new UnbiasedTime();
 
 	public DateTime Now()
 	{
 		return Engine.DeviceNow;
 	}
 
-	public void SessionStart()
-	{
-		sessionActive = true;
-	}
+	/// <summary>
+	/// The plug-in watches the clock between these; the stand-in's clock can't be cheated, so
+	/// there is nothing to watch.
+	/// </summary>
+	public void SessionStart() { }
 
-	public void SessionEnd()
-	{
-		sessionActive = false;
-	}
+	public void SessionEnd() { }
 }

@@ -78,8 +78,7 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public byte[] bytes { get; internal set; }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+		public string text { get; internal set; }
 	}
 
 	public static class Resources
@@ -93,8 +92,7 @@ namespace UnityEngine
 			foreach (string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
 			{
 				TextAsset asset = new TextAsset();
-				asset.name = Path.GetFileName(path);
-				asset.bytes = File.ReadAllBytes(file);
+				asset.text = File.ReadAllText(file);
 				return asset;
 			}
 			return null;

@@ -64,7 +64,6 @@ namespace UnityEngine
 		}
 
 		public T Call<T>(string methodName, params object[] args) { return (T)Invoke(false, methodName, args); }
-		public void Call(string methodName, params object[] args) { Invoke(false, methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return (T)Invoke(true, methodName, args); }
 		public void CallStatic(string methodName, params object[] args) { Invoke(true, methodName, args); }
 

@@ -9,19 +9,16 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name { get; set; }
-
-		public override string ToString() { return name ?? GetType().Name; }
 	}
 
+	// The name is accepted and unused: nothing lists the scene.
 	public sealed class GameObject : Object
 	{
-		public GameObject(string name) { this.name = name; }
+		public GameObject(string name) { }
 
 		public T AddComponent<T>() where T : Component, new()
 		{
 			T c = new T();
-			c.gameObject = this;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
@@ -35,7 +32,6 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
-		public GameObject gameObject { get; internal set; }
 	}
 
 	public class Behaviour : Component
@@ -90,7 +86,8 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float smoothDeltaTime { get; internal set; }
+		// The host's frames are all the same length, so there is nothing to smooth.
+		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float timeSinceLevelLoad { get { return time; } }
 		internal static int frameCount;
 	}
@@ -124,7 +121,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.deltaTime = dt;
 			Time.time += dt;
-			Time.smoothDeltaTime = Time.frameCount == 1 ? dt : Time.smoothDeltaTime + (dt - Time.smoothDeltaTime) * 0.2f;
 
 			for (int i = 0; i < behaviours.Count; i++)
 			{
@@ -156,9 +152,8 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray()) mb.Send("OnApplicationFocus", focused);
 		}
 
-		// Touches in pixels (origin bottom-left, y up); one finger, id 0.
+		// Touches in pixels (origin bottom-left, y up); one finger.
 		public static void SetTouch(Vector2 pixelPosition, TouchPhase phase) { Input.SetTouch(pixelPosition, phase); }
-		public static void ClearTouches() { Input.touchList.Clear(); }
 
 		// The key is seen by Input.GetKeyUp during the next frame only.
 		public static void PressKey(KeyCode key) { Input.keysUp.Add(key); }
@@ -167,7 +162,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			behaviours.Clear();
-			Time.time = Time.deltaTime = Time.smoothDeltaTime = 0;
+			Time.time = Time.deltaTime = 0;
 			Time.frameCount = 0;
 			Input.touchList.Clear();
 			Input.keysUp.Clear();

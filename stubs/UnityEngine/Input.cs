@@ -5,15 +5,12 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -30,10 +27,8 @@ namespace UnityEngine
 		internal static void SetTouch(Vector2 position, TouchPhase phase)
 		{
 			Touch t = new Touch();
-			t.tapCount = 1;
 			t.phase = phase;
 			t.position = position;
-			if (touchList.Count > 0) t.deltaPosition = position - touchList[0].position;
 			touchList.Clear();
 			touchList.Add(t);
 		}
@@ -47,7 +42,6 @@ namespace UnityEngine
 				Touch t = touchList[i];
 				if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) { touchList.RemoveAt(i); continue; }
 				t.phase = TouchPhase.Stationary;
-				t.deltaPosition = Vector2.zero;
 				touchList[i] = t;
 			}
 			keysUp.Clear();

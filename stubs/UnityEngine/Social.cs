@@ -12,16 +12,12 @@ namespace UnityEngine.SocialPlatforms
 
 	public interface ILocalUser : IUserProfile
 	{
-		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
 	public interface IScore
 	{
-		long value { get; }
-		string formattedValue { get; }
 		string userID { get; }
-		int rank { get; }
 	}
 
 	public interface ISocialPlatform
