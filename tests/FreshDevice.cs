@@ -11,6 +11,6 @@ public static class FreshDevice
 	public static void Start()
 	{
 		Engine.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "firedup-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	}
 }

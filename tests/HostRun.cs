@@ -17,7 +17,7 @@ public class HostRun
 
 	public HostRun(string dataDir = null, bool signedOut = false, int seed = 1)
 	{
-		this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "firedup-tests-" + Guid.NewGuid().ToString("N"));
+		this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		host = new GameHost(this.dataDir, seed: seed, signedOut: signedOut, output: output);
 		host.Start();
 	}
