@@ -144,5 +144,7 @@ public class Bird : FContainer
 
 public enum BirdStates
 {
-	Idle, Flying, Done
+	Idle,
+	Flying,
+	Done
 }

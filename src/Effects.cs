@@ -95,7 +95,7 @@ public static class Effects
 		e.rotationEnd = 180;
 	}
 
-	static void InitStarBlast(ParticleEmitter e, Vector2 position, float radius, int amount, float lifespan)
+	private static void InitStarBlast(ParticleEmitter e, Vector2 position, float radius, int amount, float lifespan)
 	{
 		InitEmitter(e, position, amount, 0.1f, lifespan);
 		e.spawnType = EmitterSpawnTypes.Circle;
@@ -115,7 +115,7 @@ public static class Effects
 	/// particles spread over duration seconds (-1: until killed), each living lifespan seconds,
 	/// linear, from position in every direction without moving, white fading out, size 1 to 0.
 	/// </summary>
-	static void InitEmitter(ParticleEmitter e, Vector2 position, int amount, float duration, float lifespan)
+	private static void InitEmitter(ParticleEmitter e, Vector2 position, int amount, float duration, float lifespan)
 	{
 		e.emitterType = ParticleTypes.Linear;
 		e.spawnType = EmitterSpawnTypes.Point;

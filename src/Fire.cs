@@ -188,10 +188,13 @@ public class Fire : FContainer
 
 public enum FireStates
 {
-	Normal, Dousing, Done
+	Normal,
+	Dousing,
+	Done
 }
 
 public enum FireTypes
 {
-	Normal, Hot
+	Normal,
+	Hot
 }

@@ -458,5 +458,7 @@ public class Fireman : FContainer {
 
 public enum FiremanStates
 {
-	Idle, Flying, Burned
+	Idle,
+	Flying,
+	Burned
 }

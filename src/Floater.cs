@@ -122,10 +122,14 @@ public class Floater : FLabelShadow {
 
 public enum FloaterStates
 {
-	Appearing, Floating, Disappearing, Done
+	Appearing,
+	Floating,
+	Disappearing,
+	Done
 }
 
 public enum FloaterTypes
 {
-	Building, Survivor
+	Building,
+	Survivor
 }

@@ -14,9 +14,9 @@ public enum FreeGiftManagerStates
 /// </summary>
 public class FreeGiftManager {
 
-	const string _key = "FreeGift";
-	const int _giftAmount = 25;
-	static readonly TimeSpan _timeBetweenGifts = TimeSpan.FromHours(6);
+	private const string _key = "FreeGift";
+	private const int _giftAmount = 25;
+	private static readonly TimeSpan _timeBetweenGifts = TimeSpan.FromHours(6);
 	static private FreeGiftManager _instance;
 
 	public FreeGiftManagerStates state = FreeGiftManagerStates.WaitingForTime;
@@ -110,8 +110,8 @@ public class FreeGiftManager {
 	}
 
 	/// <summary>
-	/// Reminders can't be switched on in this build and there is no notification service, so
-	/// there is never anything to schedule or clear, and permission is never granted.
+	/// The settings hold no reminders switch, so reminders stay off: nothing is ever scheduled or
+	/// cleared, and a request for permission leaves them off.
 	/// </summary>
 	public void SetupNotifications()
 	{

@@ -476,5 +476,8 @@ public class Game : FContainer {
 
 public enum GameStates
 {
-	Idle, Waiting, Playing, Game_Over
+	Idle,
+	Waiting,
+	Playing,
+	Game_Over
 }

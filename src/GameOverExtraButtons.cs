@@ -1,4 +1,10 @@
 public enum GameOverExtraButtons
 {
-	None, FreeGift, Gift, NextFreeGift, WatchVideo, Unlock, ToGo
+	None,
+	FreeGift,
+	Gift,
+	NextFreeGift,
+	WatchVideo,
+	Unlock,
+	ToGo
 }

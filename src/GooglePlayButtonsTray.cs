@@ -151,5 +151,8 @@ public class GooglePlayButtonsTray : FContainer
 
 public enum GooglePlayButtonsTrayStates
 {
-	Closed, Appearing, Open, Disappearing
+	Closed,
+	Appearing,
+	Open,
+	Disappearing
 }

@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class GravitySprite : FSprite
 {
-	const float _gravity = -800.0f;
+	private const float _gravity = -800.0f;
 
-	float _velocityX;
-	float _velocityY;
-	float _spin;
-	float _delay;
+	private float _velocityX;
+	private float _velocityY;
+	private float _spin;
+	private float _delay;
 
 	public GravitySprite(string elementName) : base(elementName)
 	{
@@ -30,7 +30,7 @@ public class GravitySprite : FSprite
 		ListenForUpdate(Update);
 	}
 
-	void Update()
+	private void Update()
 	{
 		float time = FiredUpMain.time;
 

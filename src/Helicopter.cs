@@ -160,5 +160,9 @@ public class Helicopter : FContainer {
 
 public enum HelicopterStates
 {
-	None, Idle, InBound, Flying, Done
+	None,
+	Idle,
+	InBound,
+	Flying,
+	Done
 }

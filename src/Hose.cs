@@ -257,5 +257,8 @@ public class Hose : FContainer
 
 public enum HoseModes
 {
-	None, Idle, Empty, Full
+	None,
+	Idle,
+	Empty,
+	Full
 }

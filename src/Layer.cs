@@ -78,5 +78,9 @@ public class Layer : FContainer
 // Bottom is the road the building starts on; Building relights no fires while it is the lowest layer.
 public enum LayerTypes
 {
-	Road, Pavement, Entrance, Brick, Bottom = Road
+	Road,
+	Pavement,
+	Entrance,
+	Brick,
+	Bottom = Road
 }

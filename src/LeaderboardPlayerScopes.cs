@@ -1,4 +1,5 @@
 public enum LeaderboardPlayerScopes
 {
-	Global, Friends
+	Global,
+	Friends
 }

@@ -7,7 +7,13 @@ using UnityEngine;
 /// </summary>
 public class Medal : FSpacer
 {
-	public enum RankStates { BRONZE, SILVER, GOLD, DIAMOND }
+	public enum RankStates
+	{
+		BRONZE,
+		SILVER,
+		GOLD,
+		DIAMOND
+	}
 	ParticleSystems _particleSystem;
 	FContainer _particleLayerBottom;
 	FContainer _particleLayerTop;
@@ -277,5 +283,9 @@ public class Medal : FSpacer
 
 public enum MedalStates
 {
-	Idle, Delay, Dropping, Shake, Done
+	Idle,
+	Delay,
+	Dropping,
+	Shake,
+	Done
 }

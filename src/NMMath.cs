@@ -7,16 +7,22 @@ using UnityEngine;
 public enum EaseMethods
 {
 	easeMethodLinear,
-	easeMethodInCubic, easeMethodOutCubic, easeMethodInQuart, easeMethodOutQuint,
-	easeMethodOutSine, easeMethodInOutSine,
-	easeMethodInBack, easeMethodOutBack, easeMethodInOutBack
+	easeMethodInCubic,
+	easeMethodOutCubic,
+	easeMethodInQuart,
+	easeMethodOutQuint,
+	easeMethodOutSine,
+	easeMethodInOutSine,
+	easeMethodInBack,
+	easeMethodOutBack,
+	easeMethodInOutBack
 }
 
 public static class NMMath
 {
 	public const float TWO_PI = Mathf.PI * 2.0f;
 
-	const float _back = 1.70158f;
+	private const float _back = 1.70158f;
 
 	public static float Lerp(float from, float to, float t)
 	{
@@ -36,24 +42,37 @@ public static class NMMath
 		return Lerp(from, to, Ease(Mathf.Clamp01(t), easeMethod));
 	}
 
-	static float Ease(float t, EaseMethods easeMethod)
+	private static float Ease(float t, EaseMethods easeMethod)
 	{
 		switch (easeMethod)
 		{
-		case EaseMethods.easeMethodInCubic: return EaseInCubic(t);
-		case EaseMethods.easeMethodOutCubic: return 1 - Mathf.Pow(1 - t, 3);
-		case EaseMethods.easeMethodInQuart: return t * t * t * t;
-		case EaseMethods.easeMethodOutQuint: return 1 - Mathf.Pow(1 - t, 5);
-		case EaseMethods.easeMethodOutSine: return Mathf.Sin(t * Mathf.PI * 0.5f);
-		case EaseMethods.easeMethodInOutSine: return (1 - Mathf.Cos(t * Mathf.PI)) * 0.5f;
-		case EaseMethods.easeMethodInBack: return t * t * ((_back + 1) * t - _back);
-		case EaseMethods.easeMethodOutBack: t -= 1; return 1 + t * t * ((_back + 1) * t + _back);
-		case EaseMethods.easeMethodInOutBack:
-			float s = _back * 1.525f;
-			if (t < 0.5f) return 2 * t * t * ((s + 1) * 2 * t - s);
-			t = 2 * t - 2;
-			return (t * t * ((s + 1) * t + s) + 2) * 0.5f;
-		default: return t;
+			case EaseMethods.easeMethodInCubic:
+				return EaseInCubic(t);
+			case EaseMethods.easeMethodOutCubic:
+				return 1 - Mathf.Pow(1 - t, 3);
+			case EaseMethods.easeMethodInQuart:
+				return t * t * t * t;
+			case EaseMethods.easeMethodOutQuint:
+				return 1 - Mathf.Pow(1 - t, 5);
+			case EaseMethods.easeMethodOutSine:
+				return Mathf.Sin(t * Mathf.PI * 0.5f);
+			case EaseMethods.easeMethodInOutSine:
+				return (1 - Mathf.Cos(t * Mathf.PI)) * 0.5f;
+			case EaseMethods.easeMethodInBack:
+				return t * t * ((_back + 1) * t - _back);
+			case EaseMethods.easeMethodOutBack:
+				t -= 1;
+				return 1 + t * t * ((_back + 1) * t + _back);
+			case EaseMethods.easeMethodInOutBack:
+				float s = _back * 1.525f;
+				if (t < 0.5f)
+				{
+					return 2 * t * t * ((s + 1) * 2 * t - s);
+				}
+				t = 2 * t - 2;
+				return (t * t * ((s + 1) * t + s) + 2) * 0.5f;
+			default:
+				return t;
 		}
 	}
 
@@ -72,8 +91,14 @@ public static class NMMath
 	/// </summary>
 	public static float EaseOutElastic(float t)
 	{
-		if (t <= 0) return 0;
-		if (t >= 1) return 1;
+		if (t <= 0)
+		{
+			return 0;
+		}
+		if (t >= 1)
+		{
+			return 1;
+		}
 		return Mathf.Pow(2, -10 * t) * Mathf.Sin((t * 10 - 0.75f) * TWO_PI / 3) + 1;
 	}
 
@@ -90,7 +115,10 @@ public static class NMMath
 	/// </summary>
 	public static float Merge(float value, float target, float step)
 	{
-		if (value < target) return Mathf.Min(value + step, target);
+		if (value < target)
+		{
+			return Mathf.Min(value + step, target);
+		}
 		return Mathf.Max(value - step, target);
 	}
 
@@ -115,7 +143,9 @@ public static class NMMath
 	public static Vector2 CalcCircleCenter(Vector2 a, Vector2 b, Vector2 c)
 	{
 		float d = 2 * (a.x * (b.y - c.y) + b.x * (c.y - a.y) + c.x * (a.y - b.y));
-		float a2 = a.x * a.x + a.y * a.y, b2 = b.x * b.x + b.y * b.y, c2 = c.x * c.x + c.y * c.y;
+		float a2 = a.x * a.x + a.y * a.y;
+		float b2 = b.x * b.x + b.y * b.y;
+		float c2 = c.x * c.x + c.y * c.y;
 		return new Vector2(
 			(a2 * (b.y - c.y) + b2 * (c.y - a.y) + c2 * (a.y - b.y)) / d,
 			(a2 * (c.x - b.x) + b2 * (a.x - c.x) + c2 * (b.x - a.x)) / d);

@@ -5,7 +5,7 @@ using System;
 /// </summary>
 public class NMSeededRandom
 {
-	Random _random;
+	private Random _random;
 
 	public NMSeededRandom(int seed)
 	{

@@ -8,7 +8,7 @@ using System.Text;
 /// </summary>
 public static class ObfuscateHelpers
 {
-	const string _salt = "saved-data";
+	private const string _salt = "saved-data";
 
 	public static string Encode(string text)
 	{
@@ -31,7 +31,7 @@ public static class ObfuscateHelpers
 	/// <summary>
 	/// XOR with the salt's bytes; applying it twice gives the bytes back.
 	/// </summary>
-	static byte[] Scramble(byte[] bytes)
+	private static byte[] Scramble(byte[] bytes)
 	{
 		for (int i = 0; i < bytes.Length; i++)
 		{

@@ -9,8 +9,8 @@ public class ObjectPool<T>
 {
 	public List<T> objects = new List<T>();
 
-	Func<T> _factory;
-	Stack<T> _free = new Stack<T>();
+	private Func<T> _factory;
+	private Stack<T> _free = new Stack<T>();
 
 	/// <summary>
 	/// count objects are made up front; more are made when the pool runs dry.

@@ -67,5 +67,7 @@ public class Page : FContainer
 
 public enum PageTypes
 {
-	None, LoadingPage, GamePage
+	None,
+	LoadingPage,
+	GamePage
 }

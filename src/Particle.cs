@@ -57,15 +57,19 @@ public class Particle : FSprite
 /// </summary>
 public enum ParticleTypes
 {
-	Linear, Radial, Gravity
+	Linear,
+	Radial,
+	Gravity
 }
 
 public enum ParticleColorTypes
 {
-	RGB, HSL
+	RGB,
+	HSL
 }
 
 public enum RotationTypes
 {
-	StartEnd, PerSecond
+	StartEnd,
+	PerSecond
 }

@@ -84,5 +84,6 @@ public class ParticleEmitter
 /// </summary>
 public enum EmitterSpawnTypes
 {
-	Point, Circle
+	Point,
+	Circle
 }

@@ -1,4 +1,5 @@
 public enum QualityLevel
 {
-	Low, High
+	Low,
+	High
 }

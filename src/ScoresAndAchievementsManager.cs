@@ -171,10 +171,17 @@ public class ScoresAndAchievementsManager
 
 public enum ScoreLoadStates
 {
-	None, LocalScore, FriendsScores, GlobalScores, Done, Error
+	None,
+	LocalScore,
+	FriendsScores,
+	GlobalScores,
+	Done,
+	Error
 }
 
 public enum ScorePostStates
 {
-	None, Done, Error
+	None,
+	Done,
+	Error
 }

@@ -163,5 +163,8 @@ public class Screenshot : FContainer
 
 public enum ScreenshotStates
 {
-	Idle, Waiting, Ready, Error
+	Idle,
+	Waiting,
+	Ready,
+	Error
 }

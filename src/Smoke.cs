@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class Smoke : FParticleSystem
 {
-	FParticleDefinition _puff = new FParticleDefinition(Futile.whiteElement);
-	float _windTime;
+	private FParticleDefinition _puff = new FParticleDefinition(Futile.whiteElement);
+	private float _windTime;
 
 	public Smoke(int maxParticleCount) : base(maxParticleCount)
 	{

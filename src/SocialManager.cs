@@ -93,5 +93,9 @@ public class SocialManager : FNode
 
 public enum SocialManagerStates
 {
-	Idle, Delay, Waiting_For_Screenshot, Posting, Done
+	Idle,
+	Delay,
+	Waiting_For_Screenshot,
+	Posting,
+	Done
 }

@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class SoundPlayer {
 
-	const string _categorySounds = "Sound FXs";
-	const string _categoryMusic = "Music";
+	private const string _categorySounds = "Sound FXs";
+	private const string _categoryMusic = "Music";
 	static private SoundPlayer _instance;
 
 	private bool _initialized;
@@ -48,7 +48,7 @@ public class SoundPlayer {
 		}
 	}
 
-	public void PlayMusic(string name, float volume = 1)
+	public void PlayMusic(string name, float volume)
 	{
 		if(_initialized) {
 			AudioController.PlayMusic(name, volume);

@@ -8,7 +8,7 @@ public class StateMachine
 {
 	public int state;
 
-	Action[,] _handlers;
+	private Action[,] _handlers;
 
 	public StateMachine(int nrOfStates, int nrOfEvents)
 	{

@@ -8,8 +8,8 @@ using JsonFx.Json;
 /// </summary>
 public class Stats {
 
-	const string _key = "Stats";
-	const int _nrOfRecentScores = 20;
+	private const string _key = "Stats";
+	private const int _nrOfRecentScores = 20;
 	static private Stats _instance;
 
 	// Current game

@@ -184,5 +184,7 @@ public class Survivor : FContainer
 
 public enum SurvivorStates
 {
-	Delay, Appearing, Idle
+	Delay,
+	Appearing,
+	Idle
 }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class TextManager {
 
-	const string _defaultLanguage = "English";
+	private const string _defaultLanguage = "English";
 	static private TextManager _instance;
 
 	private Dictionary<string, string> _texts = new Dictionary<string, string>();

@@ -206,5 +206,7 @@ public class Tutorial : FSpacer {
 
 public enum TutorialTypes
 {
-	Normal, Normal_With_Text, Save_People
+	Normal,
+	Normal_With_Text,
+	Save_People
 }

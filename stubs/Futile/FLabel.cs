@@ -72,7 +72,10 @@ public class FLabel : FNode
 	}
 }
 
-public enum PseudoHtmlTextAlign { left, center, right }
+public enum PseudoHtmlTextAlign
+{
+	center
+}
 
 /// <summary>Text wrapped to maxWidth as a block of line labels centred on the origin.</summary>
 public class FPseudoHtmlText : FContainer
@@ -102,12 +105,9 @@ public class FPseudoHtmlText : FContainer
 		float lineHeight = font.lineHeight + lineSpacingDelta;
 		foreach (string line in lines) _width = Math.Max(_width, font.MeasureLine(line));
 		_height = lines.Count * lineHeight;
-		float anchorX = align == PseudoHtmlTextAlign.left ? 0 : align == PseudoHtmlTextAlign.center ? 0.5f : 1;
 		for (int i = 0; i < lines.Count; i++)
 		{
 			FLabel label = new FLabel(fontName, lines[i]);
-			label.anchorX = anchorX;
-			label.x = (anchorX - 0.5f) * _width;
 			label.y = _height * 0.5f - lineHeight * (i + 0.5f);
 			AddChild(label);
 		}

@@ -152,8 +152,7 @@ public class FDrawingSprite : FSprite
 	}
 }
 
-/// <summary>A sprite shaded between two colours (only declared by the game).</summary>
-public class FBicolorSprite : FSprite
+/// <summary>A sprite shaded between two colours: the game only declares fields of it and builds none.</summary>
+public class FBicolorSprite : FNode
 {
-	public FBicolorSprite(string elementName) : base(elementName) { }
 }

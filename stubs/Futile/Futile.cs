@@ -7,9 +7,15 @@ using System.Text;
 using UnityEngine;
 
 // The game asks only for these.
-public enum FResolutionLevelPickMode { Downwards }
+public enum FResolutionLevelPickMode
+{
+	Downwards
+}
 
-public enum FResolutionLevelPickDimension { Longest }
+public enum FResolutionLevelPickDimension
+{
+	Longest
+}
 
 public class FResolutionLevel
 {

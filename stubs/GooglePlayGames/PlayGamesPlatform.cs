@@ -12,9 +12,18 @@ using UnityEngine.SocialPlatforms;
 namespace GooglePlayGames.BasicApi
 {
 	// The game asks only for these.
-	public enum LeaderboardStart { PlayerCentered }
-	public enum LeaderboardCollection { Social }
-	public enum LeaderboardTimeSpan { AllTime }
+	public enum LeaderboardStart
+	{
+		PlayerCentered
+	}
+	public enum LeaderboardCollection
+	{
+		Social
+	}
+	public enum LeaderboardTimeSpan
+	{
+		AllTime
+	}
 
 	public class LeaderboardScoreData
 	{

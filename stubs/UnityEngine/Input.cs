@@ -3,9 +3,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase
+	{
+		Began,
+		Moved,
+		Stationary,
+		Ended,
+		Canceled
+	}
 
-	public enum KeyCode { Escape = 27 }
+	public enum KeyCode
+	{
+		Escape = 27
+	}
 
 	public struct Touch
 	{

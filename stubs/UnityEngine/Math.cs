@@ -78,23 +78,18 @@ namespace UnityEngine
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-		// A critically damped spring towards target over about smoothTime, stepped by Time.deltaTime
-		// with a cubic fit of exp(-omega*dt); it stops at the target rather than pass it.
+		// Moves current towards target as a critically damped spring whose rate is 2 / smoothTime, so
+		// it settles in about smoothTime. The offset d and speed v follow the spring's closed form,
+		// d(t) = (d + (v + rate * d) * t) * e^(-rate * t), over one Time.deltaTime step.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			float omega = 2f / Max(0.0001f, smoothTime);
-			float x = omega * Time.deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target;
-			float temp = (currentVelocity + omega * change) * Time.deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (target - current > 0f == output > target)
-			{
-				output = target;
-				currentVelocity = 0f;
-			}
-			return output;
+			float rate = 2f / Max(0.0001f, smoothTime);
+			float step = Time.deltaTime;
+			float offset = current - target;
+			float drive = currentVelocity + rate * offset;
+			float decay = (float)Math.Exp(-rate * step);
+			currentVelocity = (currentVelocity - rate * drive * step) * decay;
+			return target + (offset + drive * step) * decay;
 		}
 	}
 }
