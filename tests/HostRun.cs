@@ -37,6 +37,12 @@ public class HostRun
 		return Run("tap " + found[n].Groups[1].Value + " " + found[n].Groups[2].Value);
 	}
 
+	// From the title: a round whose finger holds the hose on until the fireman crashes.
+	public HostRun PlayRound()
+	{
+		return Run("tap 0 -150", "wait 2", "hold 0 -150 30", "wait 6");
+	}
+
 	public HostRun Run(params string[] lines)
 	{
 		foreach (string line in lines)

@@ -6,12 +6,6 @@ using Xunit;
 
 public class RoundTests
 {
-	// A round from the title: the finger holds the hose on until the fireman crashes.
-	static HostRun PlayRound()
-	{
-		return new HostRun().Run("wait 3", "tap 0 -150", "wait 2", "hold 0 -150 30", "wait 6");
-	}
-
 	// The stand-in service lives as long as the process, so earlier tests may have left a best.
 	static long BestOnBoard()
 	{
@@ -25,7 +19,7 @@ public class RoundTests
 	{
 		HostRun run = new HostRun().Run("wait 3");
 		long bestBefore = BestOnBoard();
-		run.Run("tap 0 -150", "wait 2", "hold 0 -150 30", "wait 6");
+		run.PlayRound();
 		int score = Stats.instance.scoreLast;
 
 		string screen = run.Screen();
@@ -39,14 +33,14 @@ public class RoundTests
 	[Fact]
 	public void StatsDialogCountsThePlayedGame()
 	{
-		string screen = PlayRound().Tap("Button_Stats").Run("wait 1").Screen();
+		string screen = new HostRun().Run("wait 3").PlayRound().Tap("Button_Stats").Run("wait 1").Screen();
 		Assert.Matches("label \"Games played\" \\([^)]*\\)\r?\nlabel \"1\" ", screen);
 	}
 
 	[Fact]
 	public void ShareHandsOnTheScoreAndTheScreenshot()
 	{
-		HostRun run = PlayRound();
+		HostRun run = new HostRun().Run("wait 3").PlayRound();
 		run.Tap("Share").Run("wait 3");
 		Match shared = Regex.Match(run.output.ToString(), "\\[Share\\] .*text \"([^\"]*)\", image (.*)");
 		Assert.True(shared.Success);

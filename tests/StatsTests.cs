@@ -85,7 +85,7 @@ public class StatsTests
 	[Fact]
 	public void SessionRecordResetsOnPauseExceptAfterAShare()
 	{
-		HostRun run = new HostRun().Run("wait 3", "tap 0 -150", "wait 2", "hold 0 -150 30", "wait 6");
+		HostRun run = new HostRun().Run("wait 3").PlayRound();
 		int score = Stats.instance.scoreLast;
 		Assert.True(score > 0);
 		Assert.Equal(score, Stats.instance.scoreSessionRecord);
