@@ -372,8 +372,8 @@ public class Building : FContainer
 			}
 			while(safeCounter < 25 && !isValid);
 			
-			// Running all 25 attempts leaves the row empty.
-			if(safeCounter == 25)
+			// A row still invalid after all 25 attempts is left empty.
+			if(!isValid)
 			{
 				for(int i = 0; i < 5; i++)
 				{
@@ -474,6 +474,7 @@ public class Building : FContainer
 			layer.y = _topY + layer.height * 0.5f;
 		}
 		_topY += layer.height;
+		_totalHeight += layer.height;
 
 		if(type == LayerTypes.Brick)
 		{
@@ -733,6 +734,7 @@ public class Building : FContainer
 
 					SoundPlayer.instance.PlaySound("Coin");
 
+					_coins.PutObject(window.coin);
 					window.RemoveCoin();
 				}
 			}

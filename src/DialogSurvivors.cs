@@ -98,7 +98,7 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 		_dialog.MoveToBack();
 		
 		// Scrolling exists only when the dialog is taller than the screen. Otherwise _scroller
-		// stays null, and touch handling and Update are never hooked up in HandleAddedToStage.
+		// stays null, and touch handling is never hooked up in HandleAddedToStage.
 		if (_dialog.height > Futile.screen.height)
 		{
 			// Bounds let either dialog edge come to rest GUI_SPACING*2 inside the screen. Example:
@@ -268,8 +268,8 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 		if (_scroller != null)
 		{
 			EnableSingleTouch();
-			ListenForUpdate(Update);
 		}
+		ListenForUpdate(Update);
 
         _buttonClose.SignalRelease += HandleButtonRelease;
 
@@ -289,9 +289,9 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 	        	_lastScrollPosition = _scroller.GetPos();
 				
 				DisableSingleTouch();
-				
-				RemoveListenForUpdate();
 			}
+			
+			RemoveListenForUpdate();
 			
             _buttonClose.SignalRelease -= HandleButtonRelease;
         }        
@@ -304,11 +304,13 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
             HandleButtonRelease(_buttonClose);
         }
 	
-		// Assumes _scroller is set. Update is only registered when it is.
-		_scroller.Update();
-				
-		x = 0;
-		y = -_scroller.GetPos();
+		if (_scroller != null)
+		{
+			_scroller.Update();
+					
+			x = 0;
+			y = -_scroller.GetPos();
+		}
 		
 		_buttonClose.y = -y + Futile.screen.halfHeight - _buttonClose.sprite.height * 0.5f + Defines.GUI_SPACING;
 		_buttonClose.y = Mathf.Min(_buttonClose.y, _maxButtonCloseY);

@@ -136,12 +136,11 @@ public class Logo : FContainer
 			// Music is resumed whether the ad succeeds or fails.
 			SoundPlayer.instance.PauseMusic();
 			AdsManager.instance.ShowIncentivizedAd();
-			AdsManager.instance.IncentivizedAdSucces += delegate () {
-				SoundPlayer.instance.ResumeMusic();
-			};
-			AdsManager.instance.IncentivizedAdFailed += delegate () {
-				SoundPlayer.instance.ResumeMusic();
-			};
+			// Taken off first, so presses on later game-over screens don't add it again.
+			AdsManager.instance.IncentivizedAdSucces -= ResumeMusicAfterAd;
+			AdsManager.instance.IncentivizedAdSucces += ResumeMusicAfterAd;
+			AdsManager.instance.IncentivizedAdFailed -= ResumeMusicAfterAd;
+			AdsManager.instance.IncentivizedAdFailed += ResumeMusicAfterAd;
 
 			if (WatchVideoPressed != null) {
 				WatchVideoPressed();
@@ -154,6 +153,11 @@ public class Logo : FContainer
 		};
 
 		AddChild(_spacer);
+	}
+
+	private void ResumeMusicAfterAd()
+	{
+		SoundPlayer.instance.ResumeMusic();
 	}
 
 	public void ResetSurvivors()

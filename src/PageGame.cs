@@ -751,9 +751,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		// Badge was Unlocked - give prize and redeem it
 		if(dialog.dialogId.Equals("DialogSurvivorUnlocked"))
 		{
-			// Reward for the unlock dialog; the balance is forced back to 0 if the sum comes out
+			// The unlock is paid for here; the balance is forced back to 0 if it comes out
 			// negative.
-			Stats.instance.coinsBalance += 100;
+			Stats.instance.coinsBalance -= 100;
 			if(Stats.instance.coinsBalance < 0)
 			{
 				Stats.instance.coinsBalance = 0;

@@ -66,6 +66,7 @@ public class ParticleEmitter
 	public float hslProgress;
 	public float hslProgressVariance;
 	public float hslSpeed;
+	public float hslSpeedVariance;
 	public float saturation;
 	public float saturationVariance;
 	public float lumination;

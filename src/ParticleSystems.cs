@@ -126,9 +126,9 @@ public class ParticleSystems
 		
 		// for ParticleTypes.Radial
 		p.radius = e.maxRadius + e.maxRadiusVariance * NMRandom.Neg();
-		// This is a per-update step, not per second, because Update subtracts it without time. For
-		// example, maxRadius 100, lifespan 2 and 60 fps give 100 / 2 / 60 ≈ 0.83 per update.
-		p.radiusDelta = (e.maxRadius / e.particleLifespan) * (1.0f / Application.targetFrameRate);
+		// Per second; Update subtracts it times the frame time. For example, maxRadius 100 and
+		// lifespan 2 give 50 per second.
+		p.radiusDelta = e.maxRadius / e.particleLifespan;
 		p.angle = NMMath.DegreesToRadians(e.angle + e.angleVariance * NMRandom.Neg());
 		p.degreesPerSecond = NMMath.DegreesToRadians(e.rotatePerSecond + e.rotatePerSecondVariance * NMRandom.Neg());
 		p.radialAcceleration = e.radialAcceleration;
@@ -169,7 +169,7 @@ public class ParticleSystems
 
 		// hsl
 		p.hslProgress = e.hslProgress + e.hslProgressVariance * NMRandom.Neg();
-		p.hslSpeed = e.hslSpeed + e.hslProgressVariance * NMRandom.Neg();
+		p.hslSpeed = e.hslSpeed + e.hslSpeedVariance * NMRandom.Neg();
 		p.saturation = e.saturation + e.saturationVariance * NMRandom.Neg();
 		p.lumination = e.lumination + e.luminationVariance * NMRandom.Neg();
 
@@ -308,7 +308,7 @@ public class ParticleSystems
 				case ParticleTypes.Radial:
 				{
 					p.angle += p.degreesPerSecond * time;
-					p.radius -= p.radiusDelta;
+					p.radius -= p.radiusDelta * time;
 					
 					Vector2 vCircular;
 					vCircular.x = p.startPos.x - Mathf.Cos(p.angle) * p.radius;

@@ -128,7 +128,7 @@ public class ScoresAndAchievementsManager
 		
 		if (scores.Count > 0)
 		{
-			int index = rank - scores[0].rank + 1;
+			int index = rank - scores[0].rank;
 			
 			if (index >= 0 && index < scores.Count)
 			{
@@ -182,6 +182,7 @@ public enum ScoreLoadStates
 public enum ScorePostStates
 {
 	None,
+	Posting,
 	Done,
 	Error
 }

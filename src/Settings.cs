@@ -50,7 +50,7 @@ public class Settings {
 	public void Reset()
 	{
 		_instance = new Settings();
-		Save();
+		_instance.Save();
 	}
 
 	/// <summary>

@@ -12,7 +12,7 @@ public class ShuffleBag<T>
 
 	public ShuffleBag()
 	{
-		Initialize( new NMSeededRandom( (int)Time.time ) );
+		Initialize( new NMSeededRandom( NMRandom.Int( int.MaxValue ) ) );
 	}
 
 

@@ -15,10 +15,10 @@ public class HostRun
 	public readonly StringWriter output = new StringWriter();
 	public readonly string dataDir;
 
-	public HostRun(string dataDir = null, bool signedOut = false, int seed = 1)
+	public HostRun(string dataDir = null, bool signedOut = false, int seed = 1, int screenHeight = 960)
 	{
 		this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		host = new GameHost(this.dataDir, seed: seed, signedOut: signedOut, output: output);
+		host = new GameHost(this.dataDir, screenHeight: screenHeight, seed: seed, signedOut: signedOut, output: output);
 		host.Start();
 	}
 

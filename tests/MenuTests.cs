@@ -36,6 +36,35 @@ public class MenuTests
 		Assert.Equal(QualityLevel.Low, Settings.instance.qualityLevel);
 	}
 
+	// A save from before DELETE_BEFORE_VERSION is wiped at the next start, on disk at once: that
+	// start ends with no pause (the phone is switched off).
+	[Fact]
+	public void SettingsFromAnOlderVersionAreResetForGood()
+	{
+		HostRun run = new HostRun().Run("wait 3").Tap("Button_Settings").Run("wait 1").Tap("Checkbox_On", 0);
+		UnityEngine.PlayerPrefs.SetInt("Last_version_played", Defines.DELETE_BEFORE_VERSION - 1);
+		run.Run("quit");
+		new HostRun(run.dataDir).Run("wait 3");
+
+		new HostRun(run.dataDir);
+		Settings.instance.Load();
+		Assert.True(Settings.instance.soundFxOn);
+	}
+
+	// On a screen tall enough for the whole list there is no scroller; the dialog still shares and
+	// closes on the back key.
+	[Fact]
+	public void SurvivorListThatFitsTheScreenSharesAndClosesOnBack()
+	{
+		HostRun run = new HostRun(screenHeight: 9000).Run("wait 3").Tap("Button_Survivors").Run("wait 1");
+		run.Tap("Border").Run("wait 5");
+		Assert.Contains("[Share] ", run.output.ToString());
+		Assert.DoesNotContain("sprite Rays ", run.Screen());
+
+		run.Run("key escape", "wait 1");
+		Assert.DoesNotContain("Survivors unlocked", run.Screen());
+	}
+
 	[Fact]
 	public void BuyingWithTooFewCoinsChangesNothing()
 	{

@@ -31,6 +31,17 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void FifthGameUnlocksGoodStartUnderItsOwnId()
+	{
+		HostRun run = new HostRun().Run("wait 3");
+		Stats.instance.gamesPlayed = 4;
+		run.PlayRound().Tap("Button_Leaderboards_Google_Play").Run("wait 1").Tap("Button_Leaderboards_Google_Play_Achievements");
+		string shown = run.output.ToString();
+		Assert.Contains("ACHIEVEMENT_ID_GOOD_START unlocked", shown);
+		Assert.DoesNotContain("ACHIEVEMENT_ID_GOLD_START", shown);
+	}
+
+	[Fact]
 	public void StatsDialogCountsThePlayedGame()
 	{
 		string screen = new HostRun().Run("wait 3").PlayRound().Tap("Button_Stats").Run("wait 1").Screen();
