@@ -43,18 +43,18 @@ public class Building : FContainer
 	public int maxReachedLayer = StartScoreAtLayer;
 	
 	private float _fireChance;
-	private int[] _fireColumnStreakCount = new int[5];
+	private int[] _fireColumnStreakCount = new int[_nrOfWindowsPerLayer];
 	
 	private int _prevFireLineCount = 0;
 	private int _noEmptyLineStreak = 0;
 	
-	private bool[] _newFires = new bool[5];
-	private bool[] _oldFires = new bool[5];
+	private bool[] _newFires = new bool[_nrOfWindowsPerLayer];
+	private bool[] _oldFires = new bool[_nrOfWindowsPerLayer];
 	
 	private int _currentPathColumn;
 	private int _currentPathDir;
 	
-	private bool[] _oldSurvivors = new bool[5];
+	private bool[] _oldSurvivors = new bool[_nrOfWindowsPerLayer];
 	private int _survivorChance = 10;
 	
 	public delegate void BuildingSurvivorHandler(float x, float y, Survivor survivor);
@@ -86,7 +86,6 @@ public class Building : FContainer
 	
 	public Building()
 	{	
-		FAtlasElement glassElement = Futile.atlasManager.GetElementWithName("Glass_0");
 		_glassSpacing = 50;
 		// Windows sit 50 apart from -100, so the five columns are centred on x = 0: -100, -50, 0,
 		// 50, 100.
@@ -212,7 +211,7 @@ public class Building : FContainer
 		
 		_comboCount = 1;
 
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 		{
 			_fireColumnStreakCount[i] = 0;
 			_newFires[i] = false;
@@ -267,7 +266,7 @@ public class Building : FContainer
 	private int CountNewFires()
 	{
 		int count = 0;
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 		{
 			if(_newFires[i])
 			{
@@ -280,7 +279,7 @@ public class Building : FContainer
 	private bool NewFiresAreValid()
 	{
 		int count = CountNewFires();
-		// Each rule below rejects the drawn row. During the first five layers, column 4 never
+		// Each rule below rejects the drawn row. During the first four layers, column 4 never
 		// burns.
 		if(_nrOfCreatedLayers < 5 && _newFires[4])
 		{
@@ -292,7 +291,7 @@ public class Building : FContainer
 		{
 			return false;
 		}
-		if(count >= 5)
+		if(count >= _nrOfWindowsPerLayer)
 		{
 			return false;
 		}
@@ -306,7 +305,7 @@ public class Building : FContainer
 		{
 			return false;
 		}
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 		{
 			// No fire directly above a window that holds a survivor in the previous row.
 			if(_newFires[i] && _oldSurvivors[i])
@@ -339,7 +338,7 @@ public class Building : FContainer
 	
 	private void CreateFiresForNewLayer()
 	{		
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 		{
 			// The last row becomes the previous row before the new one is drawn; the validity
 			// rules compare the two.
@@ -350,7 +349,7 @@ public class Building : FContainer
 		if(_noEmptyLineStreak > 10 && NMRandom.Int(100) < _fireChance)
 		{
 			//no fires this round
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 			{
 				_newFires[i] = false;
 			}
@@ -362,7 +361,7 @@ public class Building : FContainer
 			int safeCounter = 0;
 			do
 			{
-				for(int i = 0; i < 5; i++)
+				for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 				{
 					// A column that has burned in three rows in a row cannot burn in this one.
 					_newFires[i] = (NMRandom.Int(100) < _fireChance && _fireColumnStreakCount[i] < 3);
@@ -375,7 +374,7 @@ public class Building : FContainer
 			// A row still invalid after all 25 attempts is left empty.
 			if(!isValid)
 			{
-				for(int i = 0; i < 5; i++)
+				for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 				{
 					_newFires[i] = false;
 				}
@@ -422,11 +421,11 @@ public class Building : FContainer
 		{
 			if(NMRandom.Int(100) < 50)
 			{
-				_currentPathColumn = NMRandom.Int(5);
+				_currentPathColumn = NMRandom.Int(_nrOfWindowsPerLayer);
 			}
 		}
 
-		for(int i = 0; i < 5; i++)
+		for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 		{
 			if(_newFires[i])
 			{
@@ -484,13 +483,13 @@ public class Building : FContainer
 
 			// No fire appears until more than 6 layers exist, or more than 4 once the record is at
 			// least 25.
-			int fireStreakCount = Stats.instance.scoreRecord < 25 ? 6 : 4;
+			int fireFreeLayerCount = Stats.instance.scoreRecord < 25 ? 6 : 4;
 
 			bool hotIsUsed = false;
 
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < _nrOfWindowsPerLayer; i++)
 			{
-				bool onFire = _newFires[i] && _nrOfCreatedLayers > fireStreakCount;
+				bool onFire = _newFires[i] && _nrOfCreatedLayers > fireFreeLayerCount;
 				
 				// The survivor chance drops to 0 after a spawn and grows by 1 for each window
 				// without one, counted per window, not per row.
@@ -755,7 +754,6 @@ public class Building : FContainer
 		for(int i = _activeScoreMarkers.Count - 1; i >= 0; i--)
 		{
 			ScoreMarker scoreMarker = _activeScoreMarkers[i];
-			Vector2 screenPosition = LocalToScreen(scoreMarker.GetPosition());
 			// A marker is collected once the fireman reaches its height; both values are in
 			// building space.
 			if(scoreMarker.y <= fireman.y - y)
@@ -908,19 +906,19 @@ public class Building : FContainer
 			// Every 1.5 s the lowest two brick layers relight all unlit windows with hot fire, or
 			// only one layer when the bottom layer is not brick. This never happens while the
 			// bottom layer is the Bottom type.
-			int count = firstLayer.layerType == LayerTypes.Brick ? 2 : 1;
+			int layersToRelight = firstLayer.layerType == LayerTypes.Brick ? 2 : 1;
 			if(_relightTimer <= 0.0f && firstLayer.layerType != LayerTypes.Bottom)
 			{
-				int burnedWindows = 0;
+				int relitLayers = 0;
 				foreach(Layer layer in _activeLayers)
 				{
 					if(layer.layerType == LayerTypes.Brick)
 					{
 						AddFireToLayer(layer, FireTypes.Hot);
-						burnedWindows++;
+						relitLayers++;
 					}
 					
-					if(burnedWindows >= count)
+					if(relitLayers >= layersToRelight)
 					{
 						break;
 					}
@@ -948,7 +946,7 @@ public class Building : FContainer
 			// most one is added per frame.
 			if(lastLayer.y + this.y < visibleHeight * 0.5f)
 			{
-				Layer newLayer = AddLayer(LayerTypes.Brick, _subType);
+				AddLayer(LayerTypes.Brick, _subType);
 			}
 		}
 		

@@ -13,7 +13,7 @@ public class Survivor : FContainer
 	
 	string _survivorId;
 	
-	SurvivorStates _states;
+	SurvivorStates _state;
 	float _progress;
 	
 	float _baseY;
@@ -37,7 +37,7 @@ public class Survivor : FContainer
 		_back.anchorY = 0;
 		_front.anchorY = 0;
 		
-		_states = SurvivorStates.Delay;
+		_state = SurvivorStates.Delay;
 		_progress = 0;
 	}
 
@@ -64,7 +64,7 @@ public class Survivor : FContainer
 			_survivorId = survivor.survivorId;
 		}
 		
-		_states = SurvivorStates.Delay;
+		_state = SurvivorStates.Delay;
 		// In Delay, _progress counts down seconds. In Appearing, it counts up again from 0.
 		_progress = delay;
 		y = _baseY;
@@ -87,14 +87,14 @@ public class Survivor : FContainer
 		scale = baseScale;
 		_front.alpha = 0;
 		
-		_states = SurvivorStates.Idle;
+		_state = SurvivorStates.Idle;
 		
 		y = _baseY;
 	}
 	
 	public void Update(float time)
 	{
-		switch(_states)
+		switch(_state)
 		{
 			case SurvivorStates.Delay:
 				_progress -= time;
@@ -102,7 +102,7 @@ public class Survivor : FContainer
 				{
 					scale = 0.5f * baseScale;
 					
-					_states = SurvivorStates.Appearing;
+					_state = SurvivorStates.Appearing;
 					_progress = 0;
 
 					if(playSound)
@@ -123,7 +123,7 @@ public class Survivor : FContainer
 
 				if(_progress >= 1)
 				{
-					_states = SurvivorStates.Idle;
+					_state = SurvivorStates.Idle;
 					_progress = 0;
 				}
 				break;
@@ -133,11 +133,11 @@ public class Survivor : FContainer
 				_moveProgress += time;
 				// In the first half of each second, the top is squashed by up to 5% and the sprite
 				// is lowered. At height 100 and scale 1, a wipe of 0.95 lowers it by 5.
-				float _idlingProgress = RXMath.Mod(_moveProgress, 1);
+				float idlingProgress = RXMath.Mod(_moveProgress, 1);
 				
-				if(_idlingProgress < 0.5f)
+				if(idlingProgress < 0.5f)
 				{
-					float wipeValue = 1 - NMMath.C_curve(_idlingProgress * 2) * 0.05f;
+					float wipeValue = 1 - NMMath.C_curve(idlingProgress * 2) * 0.05f;
 					_back.wipeTopAmount = wipeValue;
 					y = _baseY - _back.height * baseScale * (1 - wipeValue);
 				}
@@ -156,7 +156,7 @@ public class Survivor : FContainer
 	
 	public SurvivorStates state
 	{
-		get { return _states; }
+		get { return _state; }
 	}
 	
 	public string survivorId

@@ -115,17 +115,17 @@ public class Window : FContainer
         }
 
         // Glass bottom
-        if (glassBottom == true && _glassBottom.container == null)
+        if (glassBottom && _glassBottom.container == null)
         {
             AddChild(_glassBottom);
         }
-        else if (glassBottom == false && _glassBottom.container != null)
+        else if (!glassBottom && _glassBottom.container != null)
         {
             _glassBottom.RemoveFromContainer();
         }
 
         // Fire
-        if (fire == true && _fire.container == null)
+        if (fire && _fire.container == null)
         {
             // Fire, help and survivor sprites go on topLayer at window x and layer y so they draw
             // above the layer.
@@ -133,19 +133,19 @@ public class Window : FContainer
             _fire.y = layer.y + _bottomGlassOffset;
             topLayer.AddChild(_fire);
         }
-        else if (fire == false && _fire.container != null)
+        else if (!fire && _fire.container != null)
         {
             _fire.RemoveFromContainer();
         }
 
         // Help
-        if (helpNeeded == true && _help.container == null)
+        if (helpNeeded && _help.container == null)
         {
             _help.x = x + 10;
             _help.y = layer.y + 6;
             topLayer.AddChild(_help);
         }
-        else if (helpNeeded == false && _help.container != null)
+        else if (!helpNeeded && _help.container != null)
         {
             _help.RemoveFromContainer();
         }
@@ -171,7 +171,7 @@ public class Window : FContainer
 
         Stats.instance.firesExtinguishedGame++;
         Stats.instance.firesExtinguishedTotal++;
-        if (_helpNeeded == true)
+        if (_helpNeeded)
         {
             _help.RemoveFromContainer();
             _helpNeeded = false;
@@ -189,8 +189,6 @@ public class Window : FContainer
     public void AddSurvivor(Survivor survivor, FContainer topLayer)
     {
         _survivor = survivor;
-
-        Vector2 _windowGlobalPos = LocalToGlobal(Vector2.zero);
 
         _survivor.x = x;
         _survivor.y = layer.y + _bottomGlassOffset;
@@ -220,7 +218,7 @@ public class Window : FContainer
             }
         }
 
-        if (_help != null && _helpNeeded == true)
+        if (_help != null && _helpNeeded)
         {
             _helpProgress += time;
 			// Progress wraps within [0, 1). The pulse stays 0 for the first half and ramps 0→1
