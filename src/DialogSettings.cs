@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DialogSettings : Dialog
 {
-	private DialogBackground _dialog;
+	private DialogBackground _background;
 	
 	private FButtonScale _buttonClose;
 	
@@ -54,39 +54,39 @@ public class DialogSettings : Dialog
 		
 			float width = Futile.screen.width - Defines.GUI_SPACING * 8;
 			
-			FSpacer spacerMusic = new FSpacer(FSpacerType.Horizontal, false);
-			spacerMusic.spacing = Defines.GUI_SPACING * 2f;
+			FSpacer spacerSoundFx = new FSpacer(FSpacerType.Horizontal, false);
+			spacerSoundFx.spacing = Defines.GUI_SPACING * 2f;
 			
-				FLabel labelMusic = new FLabel("Font", TextManager.GetInstance().GetText("SOUND_FXS"));
-				labelMusic.color = Defines.TEXT_COLOR;
-				spacerMusic.AddChild(labelMusic);
+				FLabel labelSoundFx = new FLabel("Font", TextManager.GetInstance().GetText("SOUND_FXS"));
+				labelSoundFx.color = Defines.TEXT_COLOR;
+				spacerSoundFx.AddChild(labelSoundFx);
 				
 				_buttonSoundFx = new FButton("Checkbox_On");
 				_buttonSoundFx.sprite.color = Defines.TEXT_COLOR;
-				spacerMusic.AddChild(_buttonSoundFx);
+				spacerSoundFx.AddChild(_buttonSoundFx);
 			
 				// Also sets the "Sound FXs" volume, so opening the dialog reapplies the stored
 				// setting.
 				UpdateSoundFxButton();
 				
-			spacerMusic.UpdatePositions();
-			spacer.AddChild(spacerMusic);
+			spacerSoundFx.UpdatePositions();
+			spacer.AddChild(spacerSoundFx);
 			
-			FSpacer spacerSoundFx = new FSpacer(FSpacerType.Horizontal, false);
-			spacerSoundFx.spacing = Defines.GUI_SPACING * 2f;
+			FSpacer spacerMusic = new FSpacer(FSpacerType.Horizontal, false);
+			spacerMusic.spacing = Defines.GUI_SPACING * 2f;
 			
-				FLabel labelSoundFx = new FLabel("Font", TextManager.GetInstance().GetText("MUSIC"));
-				labelSoundFx.color = Defines.TEXT_COLOR;
-				spacerSoundFx.AddChild(labelSoundFx);
+				FLabel labelMusic = new FLabel("Font", TextManager.GetInstance().GetText("MUSIC"));
+				labelMusic.color = Defines.TEXT_COLOR;
+				spacerMusic.AddChild(labelMusic);
 				
 				_buttonMusic = new FButton("Checkbox_On");
 				_buttonMusic.sprite.color = Defines.TEXT_COLOR;
-				spacerSoundFx.AddChild(_buttonMusic);
+				spacerMusic.AddChild(_buttonMusic);
 				
 				UpdateMusicButton();
 			
-			spacerSoundFx.UpdatePositions();
-			spacer.AddChild(spacerSoundFx);
+			spacerMusic.UpdatePositions();
+			spacer.AddChild(spacerMusic);
 			
 			FSprite space1 = new FSprite("Blank");
 			space1.width = 1f;
@@ -191,22 +191,22 @@ public class DialogSettings : Dialog
 			minWidth = width;
 		}
 
-		_dialog = new DialogBackground((int)(minWidth + (Defines.GUI_SPACING * 4)), (int)spacer.height);
-		AddChild(_dialog);
+		_background = new DialogBackground((int)(minWidth + (Defines.GUI_SPACING * 4)), (int)spacer.height);
+		AddChild(_background);
 		// Added after the spacer, so it is moved back to draw behind the content.
-		_dialog.MoveToBack();
+		_background.MoveToBack();
 		FitToScreen(spacer.height);
 
 		_buttonClose.SetColors(Defines.HEADER_TEXT_COLOR, Defines.TEXT_HIGHSCORE_HIGHLIGHT_COLOR);
 		_buttonClose.hitRect = _buttonClose.hitRect.CloneWithExpansion(3f);
 		_buttonClose.data = "Close";
-		_buttonClose.x = _dialog.width * 0.5f - _buttonClose.sprite.width * 0.7f;
-		_buttonClose.y = _dialog.height * 0.5f - _buttonClose.sprite.height * 0.75f + _dialog.headerHeight * 0.75f;
+		_buttonClose.x = _background.width * 0.5f - _buttonClose.sprite.width * 0.7f;
+		_buttonClose.y = _background.height * 0.5f - _buttonClose.sprite.height * 0.75f + _background.headerHeight * 0.75f;
 		spacer.AddStaticChild(_buttonClose);
 		
 		// Squeezes the title horizontally only when it would reach the close button. E.g. dialog
 		// 300 and close 20 give a limit of 250, so a 275-wide title gets scaleX 0.91.
-		float maxTitleWidth = _dialog.width - _buttonClose.sprite.width * 2.5f;
+		float maxTitleWidth = _background.width - _buttonClose.sprite.width * 2.5f;
 		if (labelTitle.width > maxTitleWidth)
 		{
 			labelTitle.scaleX = maxTitleWidth / labelTitle.width;
@@ -215,9 +215,9 @@ public class DialogSettings : Dialog
 		// Title and close button are static children of the spacer, so this shift moves them too.
 		// The close button's +0.75 headerHeight cancels it, and the title ends 0.5 headerHeight
 		// below dialog.height / 2.
-		spacer.y -= _dialog.headerHeight * 0.75f;
+		spacer.y -= _background.headerHeight * 0.75f;
 		
-		labelTitle.y = _dialog.height * 0.5f + _dialog.headerHeight * 0.25f;
+		labelTitle.y = _background.height * 0.5f + _background.headerHeight * 0.25f;
 	}
 	
 	/// <summary>
@@ -318,7 +318,7 @@ public class DialogSettings : Dialog
 
 			// Only a "Yes" answer wipes stats, settings and achievements. The checkboxes are then
 			// refreshed so sprites and audio follow the reset values.
-			dialog.DialogClosed += delegate(Dialog dialog1)
+			dialog.DialogClosed += delegate(Dialog closedDialog)
 			{
 				if (dialog.lastPressedButtonData.Equals("Yes"))
 				{
@@ -330,7 +330,7 @@ public class DialogSettings : Dialog
 					UpdateSoundFxButton();
 				}
 				
-				dialog1.RemoveFromContainer();
+				closedDialog.RemoveFromContainer();
 			};
 			
 			AddChild(dialog);
@@ -351,9 +351,9 @@ public class DialogSettings : Dialog
 			Dialog dialog = new DialogCredits();
 			dialog.Show(DialogAnimations.GrowShrinkAlpha);
 			
-			dialog.DialogClosed += delegate(Dialog dialog1)
+			dialog.DialogClosed += delegate(Dialog closedDialog)
 			{
-				dialog1.RemoveFromContainer();
+				closedDialog.RemoveFromContainer();
 			};
 			
 			AddChild(dialog);
@@ -375,9 +375,9 @@ public class DialogSettings : Dialog
 				Dialog dialog = new DialogAchievements();
 				dialog.Show(DialogAnimations.GrowShrinkAlpha);
 				
-				dialog.DialogClosed += delegate(Dialog dialog1)
+				dialog.DialogClosed += delegate(Dialog closedDialog)
 				{
-					dialog1.RemoveFromContainer();
+					closedDialog.RemoveFromContainer();
 				};
 				
 				AddChild(dialog);
@@ -473,7 +473,7 @@ public class DialogSettings : Dialog
 	
 	private void UpdateSoundFxButton()
 	{
-		if (Settings.instance.soundFxOn == true)
+		if (Settings.instance.soundFxOn)
 		{
 			_buttonSoundFx.sprite.element = Futile.atlasManager.GetElementWithName("Checkbox_On");
 		}
@@ -488,7 +488,7 @@ public class DialogSettings : Dialog
 	
 	private void UpdateRemindersButton()
 	{
-		if (Settings.instance.remindersOn == true)
+		if (Settings.instance.remindersOn)
 		{
 			_buttonReminders.sprite.element = Futile.atlasManager.GetElementWithName("Checkbox_On");
 			// Turning reminders on asks for notification permission, and turning them off clears
@@ -504,7 +504,7 @@ public class DialogSettings : Dialog
 
 	private void UpdateMusicButton()
 	{
-		if (Settings.instance.musicOn == true)
+		if (Settings.instance.musicOn)
 		{
 			_buttonMusic.sprite.element = Futile.atlasManager.GetElementWithName("Checkbox_On");
 		}

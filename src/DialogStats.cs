@@ -1,6 +1,6 @@
 public class DialogStats : Dialog
 {
-	private DialogBackground _dialog;
+	private DialogBackground _background;
 	
 	private FButtonScale _buttonClose;
 	private FButtonScale _buttonShare;
@@ -104,14 +104,14 @@ public class DialogStats : Dialog
 			
 				// Completion shows one decimal, e.g. "42.5%". Counts use thousands separators,
 				// e.g. 12345 as "12,345" in en-US.
-				FLabel labelBestScore = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_GAME_COMPLETION"), LocalAchievements.instance.CalcCompletion().ToString("N1") + "%", width, _buttonInfo);
-				FLabel labelCountScore = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_BEST_SCORE"), Stats.instance.scoreRecord.ToString("#,##0"), width);
+				FLabel labelCompletion = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_GAME_COMPLETION"), LocalAchievements.instance.CalcCompletion().ToString("N1") + "%", width, _buttonInfo);
+				FLabel labelBestScore = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_BEST_SCORE"), Stats.instance.scoreRecord.ToString("#,##0"), width);
 				FLabel labelBestScoreToday = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_TODAYS_BEST"), Stats.instance.scoreDailyRecord.ToString("#,##0"), width);
 				FLabel labelBestScoreSession = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_SESSION_BEST"), Stats.instance.scoreSessionRecord.ToString("#,##0"), width);
-				FLabel labelTotalScoreSession = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_TOTAL_SCORE"), Stats.instance.scoreTotal.ToString("#,##0"), width);
-				FLabel labelTotalScoreSurvivorsTotal = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_PEOPLE_SAVED_TOTAL"), Stats.instance.peopleSavedTotal.ToString("#,##0"), width, _buttonSurvivors);
-				FLabel labelTotalScoreSurvivorsSession = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_PEOPLE_SAVED_RECORD"), Stats.instance.peopleSavedRecord.ToString("#,##0"), width);
-				FLabel labelTotalScoreSurvivorsRecord = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_GAMES_PLAYED"), Stats.instance.gamesPlayed.ToString("#,##0"), width);
+				FLabel labelTotalScore = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_TOTAL_SCORE"), Stats.instance.scoreTotal.ToString("#,##0"), width);
+				FLabel labelPeopleSavedTotal = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_PEOPLE_SAVED_TOTAL"), Stats.instance.peopleSavedTotal.ToString("#,##0"), width, _buttonSurvivors);
+				FLabel labelPeopleSavedRecord = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_PEOPLE_SAVED_RECORD"), Stats.instance.peopleSavedRecord.ToString("#,##0"), width);
+				FLabel labelGamesPlayed = AddLineToSpacer(spacerStats, TextManager.GetInstance().GetText("STATS_GAMES_PLAYED"), Stats.instance.gamesPlayed.ToString("#,##0"), width);
 
 				spacerStats.UpdatePositions();
 				
@@ -133,9 +133,9 @@ public class DialogStats : Dialog
 		spacer.UpdatePositions();
 
 		// The background matches the content size exactly, with no added padding.
-		_dialog = new DialogBackground((int)spacer.width, (int)spacer.height);
-		AddChild(_dialog);
-		_dialog.MoveToBack();
+		_background = new DialogBackground((int)spacer.width, (int)spacer.height);
+		AddChild(_background);
+		_background.MoveToBack();
 	
 		FitToScreen(spacer.height);
 		
@@ -143,12 +143,12 @@ public class DialogStats : Dialog
 		_buttonClose.SetColors(Defines.HEADER_TEXT_COLOR, Defines.TEXT_HIGHSCORE_HIGHLIGHT_COLOR);
 		_buttonClose.hitRect = _buttonClose.hitRect.CloneWithExpansion(3f);
 		_buttonClose.data = "Close";
-		_buttonClose.x = _dialog.width * 0.5f - _buttonClose.sprite.width * 0.75f;
-		_buttonClose.y = _dialog.height * 0.5f - _buttonClose.sprite.height * 0.75f + _dialog.headerHeight * 0.5f;
+		_buttonClose.x = _background.width * 0.5f - _buttonClose.sprite.width * 0.75f;
+		_buttonClose.y = _background.height * 0.5f - _buttonClose.sprite.height * 0.75f + _background.headerHeight * 0.5f;
 		spacer.AddStaticChild(_buttonClose);
 		
 		// Leaves 2.75 close-button widths free. E.g. dialog 300 and close 20 give a limit of 245.
-		float maxTitleWidth = _dialog.width - _buttonClose.sprite.width * 2f - _buttonClose.sprite.width * 0.75f;
+		float maxTitleWidth = _background.width - _buttonClose.sprite.width * 2f - _buttonClose.sprite.width * 0.75f;
 		if (labelTitle.width > maxTitleWidth)
 		{
 			labelTitle.scaleX = maxTitleWidth / labelTitle.width;
@@ -157,9 +157,9 @@ public class DialogStats : Dialog
 		// Title and close button are static children, so this shift moves them too. The close
 		// button's +0.5 headerHeight cancels it, and the title ends 0.5 headerHeight below
 		// dialog.height / 2.
-		spacer.y -= _dialog.headerHeight * 0.5f;
+		spacer.y -= _background.headerHeight * 0.5f;
 		
-		labelTitle.y = _dialog.height * 0.5f;
+		labelTitle.y = _background.height * 0.5f;
 	}
 	
 	public override void HandleAddedToStage()
@@ -291,10 +291,10 @@ public class DialogStats : Dialog
 			Dialog dialog = new DialogAchievements();
 			dialog.Show(DialogAnimations.GrowShrinkAlpha);
 			
-			dialog.DialogClosed += delegate(Dialog dialog1)
+			dialog.DialogClosed += delegate(Dialog closedDialog)
 			{
 				StartListening();
-				dialog1.RemoveFromContainer();
+				closedDialog.RemoveFromContainer();
 			};
 			
 			FiredUpMain.stageGui.AddChild(dialog);
@@ -306,10 +306,10 @@ public class DialogStats : Dialog
 			Dialog dialog = new DialogSurvivors();
 			dialog.Show(DialogAnimations.GrowShrinkAlpha);
 			
-			dialog.DialogClosed += delegate(Dialog dialog1)
+			dialog.DialogClosed += delegate(Dialog closedDialog)
 			{
 				StartListening();
-				dialog1.RemoveFromContainer();
+				closedDialog.RemoveFromContainer();
 			};
 			
 			FiredUpMain.stageGui.AddChild(dialog);

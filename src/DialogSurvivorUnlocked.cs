@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DialogSurvivorUnlocked : Dialog
 {
-	private DialogBackground _dialog;
+	private DialogBackground _background;
 	
 	private FButton _buttonOke;
 	
@@ -61,11 +61,11 @@ public class DialogSurvivorUnlocked : Dialog
 		_survivor.Finish();
 		vSpacer.AddStaticChild(_survivor);
 		
-		FSprite lockSprite1 = new FSprite("Window_Unlock");
-		vSpacer.AddChild(lockSprite1);
+		FSprite windowSprite = new FSprite("Window_Unlock");
+		vSpacer.AddChild(windowSprite);
 		// Draw order becomes window, rays, survivor, so the rays glow over the window frame but
 		// stay behind the character.
-		lockSprite1.MoveBehindOtherNode(_shine1);
+		windowSprite.MoveBehindOtherNode(_shine1);
 		
 		// Big skip
 		FSprite bigSkipMiddle = new FSprite("Blank");
@@ -77,25 +77,25 @@ public class DialogSurvivorUnlocked : Dialog
 		// has to run first.
 		vSpacer.UpdatePositions();
 		
-		_survivor.x = lockSprite1.x;
+		_survivor.x = windowSprite.x;
 		// The survivor's feet sit 18 units above the window's bottom edge. baseY keeps that as its
 		// rest height.
-		_survivor.y = lockSprite1.y - lockSprite1.height * 0.5f + 18;
+		_survivor.y = windowSprite.y - windowSprite.height * 0.5f + 18;
 		_survivor.baseY = _survivor.y;
 		
-		_shine1.x = lockSprite1.x;
-		_shine1.y = lockSprite1.y;
-		_shine2.x = lockSprite1.x;
-		_shine2.y = lockSprite1.y;
+		_shine1.x = windowSprite.x;
+		_shine1.y = windowSprite.y;
+		_shine2.x = windowSprite.x;
+		_shine2.y = windowSprite.y;
 		
 		// Background spans the full screen width and is as tall as the laid-out content.
-		_dialog = new DialogBackground((int)Futile.screen.width, (int)vSpacer.height);
+		_background = new DialogBackground((int)Futile.screen.width, (int)vSpacer.height);
 	
-		AddChild(_dialog);
-		_dialog.MoveToBack();
+		AddChild(_background);
+		_background.MoveToBack();
 		
-		vSpacer.y -= _dialog.headerHeight * 0.5f;
-		header.y = _dialog.height * 0.5f - 3;
+		vSpacer.y -= _background.headerHeight * 0.5f;
+		header.y = _background.height * 0.5f - 3;
 		
 		FitToScreen(vSpacer.height);
 	}

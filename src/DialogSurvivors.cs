@@ -8,7 +8,7 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 {
 	private FLabelShadow _header;
 	
-	private DialogBackground _dialog;
+	private DialogBackground _background;
 	
 	private FButtonScale _buttonClose;
 	private FSprite _headerBar;
@@ -93,18 +93,18 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 		vSpacer.UpdatePositions();
 		
 		// Background
-		_dialog = new DialogBackground((int)vSpacer.width, (int)vSpacer.height);
-		AddChild(_dialog);
-		_dialog.MoveToBack();
+		_background = new DialogBackground((int)vSpacer.width, (int)vSpacer.height);
+		AddChild(_background);
+		_background.MoveToBack();
 		
 		// Scrolling exists only when the dialog is taller than the screen. Otherwise _scroller
 		// stays null, and touch handling is never hooked up in HandleAddedToStage.
-		if (_dialog.height > Futile.screen.height)
+		if (_background.height > Futile.screen.height)
 		{
 			// Bounds let either dialog edge come to rest GUI_SPACING*2 inside the screen. Example:
 			// screen 480, dialog 1000, spacing 10 gives -280 and 280.
-			_scroller = new RXScroller(0.0f, (Futile.screen.halfHeight - _dialog.height * 0.5f - Defines.GUI_SPACING * 2), 
-										(-Futile.screen.halfHeight + _dialog.height * 0.5f + Defines.GUI_SPACING * 2));
+			_scroller = new RXScroller(0.0f, (Futile.screen.halfHeight - _background.height * 0.5f - Defines.GUI_SPACING * 2), 
+										(-Futile.screen.halfHeight + _background.height * 0.5f + Defines.GUI_SPACING * 2));
 										
 			float position = _lastScrollPosition;
 			position = Mathf.Min(position, _scroller.boundsMax);
@@ -112,8 +112,8 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 			_scroller.SetPos(position);
 		}
 		
-		vSpacer.y -= _dialog.headerHeight * 0.5f;
-		_header.y = _dialog.height * 0.5f;
+		vSpacer.y -= _background.headerHeight * 0.5f;
+		_header.y = _background.height * 0.5f;
 		
 		_headerBar = new FSprite("Blank");
 		_headerBar.color = Color.black;
@@ -128,7 +128,7 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 		_buttonClose.SetColors(Defines.HEADER_TEXT_COLOR, Defines.TEXT_HIGHSCORE_HIGHLIGHT_COLOR);
 		_buttonClose.hitRect = _buttonClose.hitRect.CloneWithExpansion(3);
         _buttonClose.data = "Close";
-		_buttonClose.x = _dialog.width * 0.5f - _buttonClose.sprite.width * 0.75f;
+		_buttonClose.x = _background.width * 0.5f - _buttonClose.sprite.width * 0.75f;
 		_buttonClose.y = _header.y;
 		// Resting height of the close button. Update lets it follow the screen top but never rise
 		// above this.
@@ -155,7 +155,7 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 		
 		_header.MoveToFront();
 		// Header is squeezed horizontally to leave 2.75 close-button widths clear.
-		float width = _dialog.width - _buttonClose.sprite.width * 2.0f - _buttonClose.sprite.width * 0.75f;
+		float width = _background.width - _buttonClose.sprite.width * 2.0f - _buttonClose.sprite.width * 0.75f;
 		if (_header.width > width)
 		{
 			_header.scaleX = width / _header.width;
@@ -339,7 +339,7 @@ public class DialogSurvivors : Dialog, FCapturedTouchableInterface, FSingleTouch
 				else 
 				{
 					_displayedCoinsBalance--;
-				};
+				}
 			}
 			
 			_labelCoins.text = "x" + _displayedCoinsBalance.ToString("#,##0");

@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class DialogYesNo : Dialog
 {
-	private DialogBackground _dialog;
+	private DialogBackground _background;
 	
 	private FLabelShadow _header;
 	private FLabelWrap _text;
@@ -65,13 +65,13 @@ public class DialogYesNo : Dialog
 		vSpacer.UpdatePositions();
 		
 		// Background
-		_dialog = new DialogBackground((int)vSpacer.width, (int)vSpacer.height);
+		_background = new DialogBackground((int)vSpacer.width, (int)vSpacer.height);
 	
-		AddChild(_dialog);
-		_dialog.MoveToBack();
+		AddChild(_background);
+		_background.MoveToBack();
 		
-		vSpacer.y -= _dialog.headerHeight * 0.5f;
-		_header.y = _dialog.height * 0.5f;
+		vSpacer.y -= _background.headerHeight * 0.5f;
+		_header.y = _background.height * 0.5f;
 		
 		FitToScreen(vSpacer.height);
 	}

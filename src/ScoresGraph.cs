@@ -67,10 +67,10 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 		float bottom= -height * 0.5f;
 
 		// Draw ruler.
-		int maxL = (int)(Mathf.Ceil(maxScore / 25.0f));
-		maxScore = 25.0f * maxL;
-		float rulerHeight = height / maxL;
-		for (int i = 0; i < maxL; i++)
+		int rulerCount = (int)(Mathf.Ceil(maxScore / 25.0f));
+		maxScore = 25.0f * rulerCount;
+		float rulerHeight = height / rulerCount;
+		for (int i = 0; i < rulerCount; i++)
 		{
 			FSprite ruler = new FSprite("Blank");
 				ruler.width = width;
@@ -99,7 +99,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 				}
 
 				// Draw bar.
-				float barRatio = (float)score / maxScore;
+				float barRatio = score / maxScore;
 				FSprite bar = new FSprite("Blank");
 					bar.color = Defines.COLOR_STATS_DARK;
 					bar.width = _barWidth - 2.0f;
@@ -149,7 +149,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 		AddChild(yAxis);
 
 		// Label Y-axis.
-		FLabel yLabel = new FLabel("Font", string.Empty + maxScore.ToString("#,##0"));
+		FLabel yLabel = new FLabel("Font", maxScore.ToString("#,##0"));
 			yLabel.alpha = 0.5f;
 			yLabel.color = Defines.TEXT_COLOR;
 			yLabel.anchorX = 0;

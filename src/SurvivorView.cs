@@ -65,13 +65,13 @@ public class SurvivorView : FSpacer
 			}
 			else if (SocialManager.instance.areSocialFeaturesAvailable)
 			{
-				_buttonShare = Effects.CreateBigButton("Border", string.Empty + survivorInfo.saved.ToString("#,##0"));
+				_buttonShare = Effects.CreateBigButton("Border", survivorInfo.saved.ToString("#,##0"));
 			}
 			else
 			{
 				// Without social features, the saved count is a plain label on a bordered plate
 				// and there is nothing to tap.
-				FLabel label = new FLabel("Font", string.Empty + survivorInfo.saved.ToString("#,##0"));
+				FLabel label = new FLabel("Font", survivorInfo.saved.ToString("#,##0"));
 				label.color = Defines.TEXT_COLOR;
 				label.x = _background.x;
 				label.y = _background.y - _background.height * 0.5f - label.textRect.height * 0.25f;
@@ -143,10 +143,9 @@ public class SurvivorView : FSpacer
 			AddStaticChild(_buttonBuy);
 			
 			FSpacer hSpacer = new FSpacer(FSpacerType.Horizontal, false);
-			int price = survivorInfo.price;
-			FLabel label1 = new FLabel("Font", string.Empty + price.ToString("#,##0") + "x");
-			label1.color = Defines.TEXT_COLOR;
-			hSpacer.AddChild(label1);
+			FLabel labelPrice = new FLabel("Font", survivorInfo.price.ToString("#,##0") + "x");
+			labelPrice.color = Defines.TEXT_COLOR;
+			hSpacer.AddChild(labelPrice);
 			
 			FSprite icon = new FSprite("Medal_Window");
 			hSpacer.AddChild(icon);		
@@ -159,8 +158,8 @@ public class SurvivorView : FSpacer
 			_buttonBuy.content = hSpacer;
 			_buttonBuy.AddChild(hSpacer);
 			
-			FSprite lockSprite1 = new FSprite("Lock");
-			AddStaticChild(lockSprite1);	
+			FSprite lockSprite = new FSprite("Lock");
+			AddStaticChild(lockSprite);	
 			
 			_buttonBuy.SignalRelease += delegate (FButton button) { 
 				if (SurvivorBought != null)
