@@ -176,7 +176,7 @@ public class Fireman : FContainer {
 	public void Launch() {
 		
 		_body_Idle.alpha = 0;
-		_body_Shadow.alpha = 0.2f;;
+		_body_Shadow.alpha = 0.2f;
 		_body_Flying.alpha = 1;
 
 		_nozzle_Shadow.alpha = 0.5f;
@@ -213,9 +213,9 @@ public class Fireman : FContainer {
 
 		_state = FiremanStates.Burned;
 		
-		var smoke = Futile.atlasManager.GetElementWithName("Smoke");
+		var smokeElement = Futile.atlasManager.GetElementWithName("Smoke");
 		for(int i = 0; i < 20; i++) {
-			 _smoke.AddSmoke(NMRandom.Range(-15, 15), NMRandom.Range(-30, 30), 1.2566371f, smoke, Color.white);
+			 _smoke.AddSmoke(NMRandom.Range(-15, 15), NMRandom.Range(-30, 30), 1.2566371f, smokeElement, Color.white);
 		}
 		 
 		
@@ -224,7 +224,7 @@ public class Fireman : FContainer {
 	private void UpdateJet(float time) {
 		
 		// The jet texture scrolls in seven steps; the scroll phase wraps every 1/7.
-		var speed = 1f / 7f;
+		var stepFraction = 1f / 7f;
 		
 		// The jet grows quickly (rate 25) and shrinks slowly (rate 3.5).
 		if(_jetLength < _jetLengthDest) {
@@ -237,13 +237,13 @@ public class Fireman : FContainer {
 		_jetProgress += time * 2.5f;
 		
 		// Phase within one step, in [0, 1/7). At _jetProgress 0.3 this is 0.3 - 2/7, about 0.014.
-		var curJetProgress = RXMath.Mod(_jetProgress, speed);
+		var curJetProgress = RXMath.Mod(_jetProgress, stepFraction);
 		_jet.wipeTopAmount = (1 - curJetProgress);
-		_jet.wipeBottomAmount = _jetLength * 6 * speed + curJetProgress;
+		_jet.wipeBottomAmount = _jetLength * 6 * stepFraction + curJetProgress;
 
-		var step = _jet.height * speed;
+		var step = _jet.height * stepFraction;
 		
-		_jet.y = -step*RXMath.Mod(_jetProgress, speed)*7 - _jetLength*_jet.height*6*speed + _jet.height*speed + 16;
+		_jet.y = -step*RXMath.Mod(_jetProgress, stepFraction)*7 - _jetLength*_jet.height*6*stepFraction + _jet.height*stepFraction + 16;
 
 		_splashStart.x = -1;
 		_splashStart.y = -27.5f;

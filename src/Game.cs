@@ -132,18 +132,18 @@ public class Game : FContainer {
 		var offsetY = _visibleHeight * 0.5f + 1;
 		
 		// The first game of a session, when the session record is 0, always uses variant 0.
-		var preValue = Stats.instance.scoreSessionRecord == 0 ? 0 : NMRandom.Int(4);
+		var subType = Stats.instance.scoreSessionRecord == 0 ? 0 : NMRandom.Int(4);
 		
-		_background.Reset(preValue);
-		_building.Reset(preValue);
+		_background.Reset(subType);
+		_building.Reset(subType);
 		
-		_building.AddLayer(LayerTypes.Road, preValue);
-		_building.AddLayer(LayerTypes.Pavement, preValue);
-		_building.AddLayer(LayerTypes.Entrance, preValue);
+		_building.AddLayer(LayerTypes.Road, subType);
+		_building.AddLayer(LayerTypes.Pavement, subType);
+		_building.AddLayer(LayerTypes.Entrance, subType);
 		
 		// Brick layers are stacked until the building top reaches the visible height.
 		while(_building.topY < _visibleHeight) {
-			_building.AddLayer(LayerTypes.Brick, preValue);
+			_building.AddLayer(LayerTypes.Brick, subType);
 		}
 		
 		
@@ -305,18 +305,18 @@ public class Game : FContainer {
 				
 			
 			// if the fireman is on ground level, don't scrow past startOffsetY or you'll dig underground...
-			var tempValue = _building.brickLayerHeight * 1;
+			var floorMargin = _building.brickLayerHeight;
 			// Near the floor while falling, the view scrolls back down in place of the fireman.
 			// This stops at the start offset, and after that the fireman himself drops.
-			if(_fireman.y < _fireman.bottomY + tempValue && _fireman.velocityY < 0) {
-				var offestDistanceY = Mathf.Abs(_fireman.bottomY + tempValue - _fireman.y);
+			if(_fireman.y < _fireman.bottomY + floorMargin && _fireman.velocityY < 0) {
+				var offsetDistanceY = Mathf.Abs(_fireman.bottomY + floorMargin - _fireman.y);
 				
-				_offsetY -= offestDistanceY;
+				_offsetY -= offsetDistanceY;
 				if(_offsetY < _startOffsetY) {
 					_offsetY = _startOffsetY;
 				}
 				else {
-					_fireman.y = _fireman.bottomY + tempValue;
+					_fireman.y = _fireman.bottomY + floorMargin;
 				}
 			}
 				
@@ -359,7 +359,7 @@ public class Game : FContainer {
 		
 		
 		
-		var halfHeight=-_visibleHeight*0.6f;
+		var hydrantMinY=-_visibleHeight*0.6f;
 		
 		var destX =  150f;
 		var destY =  this._fireman.y - _visibleHeight * 0.6f;
@@ -370,7 +370,7 @@ public class Game : FContainer {
 
 		// While the hydrant is above 0.6 of the visible height below, the hose end is held next to
 		// it.
-		if(_fireHydrant.y > halfHeight) {
+		if(_fireHydrant.y > hydrantMinY) {
 			destX = _fireHydrant.x + 70;
 			this._hoseEndX = destX;
 			destY = _fireHydrant.y + 20;

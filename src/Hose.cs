@@ -45,10 +45,6 @@ public class Hose : FContainer
 	/// </summary>
 	public void SetMode(HoseModes mode)
 	{
-		if(_mode == mode)
-		{
-		}
-		
 		_mode = mode;
 		
 		switch(mode)
@@ -148,7 +144,7 @@ public class Hose : FContainer
 
 		//find the center of the circle between the two brothers
         //with the middle point as the origin
-		Vector2 circleCenter = NMMath.CalcCircleCenter(new Vector2(_fireHydrantPos.x, _fireHydrantPos.y), middle, _firemanPos);
+		Vector2 circleCenter = NMMath.CalcCircleCenter(_fireHydrantPos, middle, _firemanPos);
 		
 		//find the radius of the circle from the center of the circle
 		float circleRadius = NMMath.calcDistance
@@ -168,7 +164,7 @@ public class Hose : FContainer
 		diff.y = circleCenter.y - _fireHydrantPos.y;
 		
 		//angle of the vector pointing from the circleCenter to the start point in radians
-		float startDeg = diff.GetRadians();
+		float startAngle = diff.GetRadians();
 		
 		//amount of angle steps to use for the hose
 		int steps = 10;
@@ -191,19 +187,19 @@ public class Hose : FContainer
 			{
 				// curveInvert sets which way round the circle the steps travel, matching the side
 				// the midpoint bent to.
-				float hoseDeg = startDeg + (portions * (i + 1)) * curveInvert;
+				float hoseAngle = startAngle + (portions * (i + 1)) * curveInvert;
 	
-				float tempX = circleCenter.x - Mathf.Cos(hoseDeg) * circleRadius;
-				float tempY = circleCenter.y + Mathf.Sin(hoseDeg) * circleRadius;
+				float tempX = circleCenter.x - Mathf.Cos(hoseAngle) * circleRadius;
+				float tempY = circleCenter.y + Mathf.Sin(hoseAngle) * circleRadius;
 	
 				_line.LineTo(tempX, tempY);
 			}
 			else
 			{
-				float hoseDeg = startDeg + (portions * (i + 1)) * curveInvert;
+				float hoseAngle = startAngle + (portions * (i + 1)) * curveInvert;
 	
-				float tempX = circleCenter.x - Mathf.Cos(hoseDeg) * circleRadius;
-				float tempY = circleCenter.y + Mathf.Sin(hoseDeg) * circleRadius;
+				float tempX = circleCenter.x - Mathf.Cos(hoseAngle) * circleRadius;
+				float tempY = circleCenter.y + Mathf.Sin(hoseAngle) * circleRadius;
 	
 				_line.LineTo(tempX, tempY);
 			}

@@ -42,7 +42,7 @@ public class Logo : FContainer
 	private FSpacer 			_scoreStartupSpacer;
 	private FLabel 				_labelStartupText;
 	private FLabel 				_labelStartupScore;
-	private FSprite				_dummy;
+	private FSprite				_bottomPadding;
 	private bool				_blinkRecordText;
 	private float				_recordTextBlinkProgress;
 	private float				_blinkRecordTextDelay;
@@ -112,10 +112,10 @@ public class Logo : FContainer
 		_scoreStartupSpacer.AddChild(_labelStartupScore);
 		_scoreStartupSpacer.UpdatePositions();
 
-		_dummy = new FSprite("Blank");
-		_dummy.width = 1;
-		_dummy.height = 35;
-		_dummy.alpha = 0;
+		_bottomPadding = new FSprite("Blank");
+		_bottomPadding.width = 1;
+		_bottomPadding.height = 35;
+		_bottomPadding.alpha = 0;
 
 		_buttonFreeGift = new ButtonExtra(GameOverExtraButtons.FreeGift);
 		_buttonGift = new ButtonExtra(GameOverExtraButtons.Gift);
@@ -271,7 +271,7 @@ public class Logo : FContainer
 	public void UpdateToGoText()
 	{
 		// 100 matches the coin count at which the gift code raises unlockButtonNeeded.
-		_buttonToGo.UpdateText("" + Stats.instance.coinsBalance + "/" + 100);
+		_buttonToGo.UpdateText("" + Stats.instance.coinsBalance + "/" + Defines.COINS_PER_CHARACTER);
 	}
 	
 	public void Open(float delay)
@@ -364,7 +364,7 @@ public class Logo : FContainer
 		_activeButtonExtraX = _activeButtonExtra.x;
 		_activeButtonExtraY = _activeButtonExtra.y;
 		// A video gift is always 20 coins, saved at once.
-		int amount = 20;
+		int amount = Defines.COINS_PER_VIDEO;
 		Stats.instance.coinsBalance += amount;
 		Stats.instance.Save();
 		_activeButtonExtra.RemoveFromContainer();
@@ -381,7 +381,7 @@ public class Logo : FContainer
 
 		Stats.instance.lastToGoDisplayedAt = Stats.instance.coinsBalance;
 
-		if (Stats.instance.coinsBalance >= 100) {
+		if (Stats.instance.coinsBalance >= Defines.COINS_PER_CHARACTER) {
 			Stats.instance.unlockButtonNeeded = true;
 		}
 	}
@@ -546,7 +546,7 @@ public class Logo : FContainer
 				FreeGiftManager.instance.GiftOpened();
 				Stats.instance.lastToGoDisplayedAt = Stats.instance.coinsBalance;
 
-				if (Stats.instance.coinsBalance >= 100) {
+				if (Stats.instance.coinsBalance >= Defines.COINS_PER_CHARACTER) {
 					Stats.instance.unlockButtonNeeded = true;
 				}
 
@@ -613,7 +613,7 @@ public class Logo : FContainer
 		// present after the rebuild.
 		_scoreSpacer.RemoveFromContainer();
 		_scoreStartupSpacer.RemoveFromContainer();
-		_dummy.RemoveFromContainer();
+		_bottomPadding.RemoveFromContainer();
 		_blinkRecordText = false;
 		_recordTextBlinkProgress = 0;
 		_blinkRecordTextDelay = 0;
@@ -648,7 +648,7 @@ public class Logo : FContainer
 		}
 
 		// The 35-pixel invisible sprite goes last to add space at the bottom.
-		_spacer.AddChild(_dummy);
+		_spacer.AddChild(_bottomPadding);
 		_spacer.UpdatePositions();
 
 		float liftY = 19;

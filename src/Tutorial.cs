@@ -79,7 +79,7 @@ public class Tutorial : FSpacer {
 				text.y = (textBlank.y - 10);
 			}
 		} else {
-			float scale = 0.65f;
+			float layerScale = 0.65f;
 
 			FSpacer spacer = new FSpacer(FSpacerType.Vertical, false);
 			spacer.spacing = Defines.GUI_SPACING;
@@ -92,11 +92,11 @@ public class Tutorial : FSpacer {
 				blank.alpha = 0;
 				// The blank is one brick tall at the same 0.65 scale, which leaves room for the
 				// layer and window.
-				blank.height = (Futile.atlasManager.GetElementWithName("Building_Brick_0").sourceSize.y * scale);
+				blank.height = (Futile.atlasManager.GetElementWithName("Building_Brick_0").sourceSize.y * layerScale);
 				spacer.AddChild(blank);
 
 				Layer layer = new Layer();
-				layer.scale = scale;
+				layer.scale = layerScale;
 				layer.Setup(LayerTypes.Brick, 0);
 				spacer.AddChild(layer);
 
