@@ -108,8 +108,7 @@ public class LoadingPage : Page
 		}
 
 		// Add message bar to stage transition so that it is always on top for consistency.
-		MessageBar bar = MessageBar.instance;
-		FiredUpMain.stageTransition.AddChild(bar);
+		FiredUpMain.stageTransition.AddChild(MessageBar.instance);
 
 		FiredUpMain.instance.GoToPage(PageTypes.GamePage);
 	}

@@ -126,9 +126,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 	
 	public PageGame() : base(PageTypes.GamePage) {
 		
-		// The 7 and 5 must equal GamePageStates.nrOfStates and GamePageEvents.nrOfEvents; adding a
-		// state or event means raising these too.
-		_stateMachine = new StateMachine (7, 5);
+		_stateMachine = new StateMachine (GamePageStates.nrOfStates, GamePageEvents.nrOfEvents);
 		
 		// Each handler sets the next state itself, so the transition lives in the Action method,
 		// not in this table.
@@ -753,7 +751,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 		{
 			// The unlock is paid for here; the balance is forced back to 0 if it comes out
 			// negative.
-			Stats.instance.coinsBalance -= 100;
+			Stats.instance.coinsBalance -= Defines.COINS_PER_CHARACTER;
 			if(Stats.instance.coinsBalance < 0)
 			{
 				Stats.instance.coinsBalance = 0;
@@ -886,10 +884,9 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			
 			_logo.AddMedal();
 			
-			// Show mail issue panel?
-			bool mailIssue = true;
+			bool screenshotEnabled = true;
 			// The screenshot is only taken for a blinking record with survivors on the logo.
-			if(mailIssue && _logo.HasSurvivors() && _logo.blinkRecordText){
+			if(screenshotEnabled && _logo.HasSurvivors() && _logo.blinkRecordText){
 				_checkForScreenshot = true;
 				_checkForScreenshotTime = 0.25f;
 			}else{
@@ -997,7 +994,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 
 		// To Go?
 		FreeGiftManager.instance.Update();
-		if(Stats.instance.coinsBalance > 0 && Stats.instance.coinsBalance < 100 && SurvivorData.instance.CountUnlockedSurvivors() < SurvivorData.instance.GetSurvivorCount())
+		if(Stats.instance.coinsBalance > 0 && Stats.instance.coinsBalance < Defines.COINS_PER_CHARACTER && SurvivorData.instance.CountUnlockedSurvivors() < SurvivorData.instance.GetSurvivorCount())
 		{
 			int lastToGoLevel = (int)(Stats.instance.lastToGoDisplayedAt * 0.1f);
 			int currentToGoLevel = (int)(Stats.instance.coinsBalance * 0.1f);
@@ -1225,8 +1222,8 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 				
 				if(_progress > 0.5){
 					// Maps 0.5..1.0 onto 0..1 for the cover fade, e.g. progress 0.625 gives 0.25.
-					float alpha = (_progress - 0.5f) * 2f;
-					_cover.alpha = NMMath.Lerp(0.0f, 1.0f, NMMath.C_curve(alpha));
+					float fadeProgress = (_progress - 0.5f) * 2f;
+					_cover.alpha = NMMath.Lerp(0.0f, 1.0f, NMMath.C_curve(fadeProgress));
 				}
 				
 				// Comparing old and new progress makes this block run once per ending, on the
@@ -1310,13 +1307,13 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			// New survivor
 			case GamePageStates.NewSurvivor:
 				
-				bool badgeDialogOpen = false;
+				bool medalAnimating = false;
 				if(_logo.medal != null && _logo.medal.state != MedalStates.Done)
 				{
-					badgeDialogOpen = true;
+					medalAnimating = true;
 				}
 				
-				if(!badgeDialogOpen)
+				if(!medalAnimating)
 				{
 					if(_logo.medal == null)
 					{
