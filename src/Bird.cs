@@ -85,7 +85,7 @@ public class Bird : FContainer
 			scaleX = NMMath.Merge(scaleX, _dirX, 20.0f*time);
 		}
 		
-		if(_dirX <= -0.0f && _scaleX > -1.0f)
+		if(_dirX <= 0.0f && _scaleX > -1.0f)
 		{
 			scaleX = NMMath.Merge(_scaleX, _dirX, 20.0f*time);
 		}

@@ -79,7 +79,7 @@ public class Floater : FLabelShadow {
 				break;
 			}
 			
-			_progress += time * 1f;
+			_progress += time;
 			scale = baseScale * NMMath.EaseOutElastic(_progress);
 			
 			if(_progress >= 1) {

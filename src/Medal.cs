@@ -182,13 +182,13 @@ public class Medal : FSpacer
 		    _particleSystem = new ParticleSystems(32, 8);
         }
 		
-		ParticleEmitter p = _particleSystem.AddParticleEmitter("Sparkle", _particleLayerTop);
-		Effects.InitEmitter_Medal_Sparkle(p, Vector2.zero, _medal.width * 0.5f, _rank + 1);
+		ParticleEmitter emitter = _particleSystem.AddParticleEmitter("Sparkle", _particleLayerTop);
+		Effects.InitEmitter_Medal_Sparkle(emitter, Vector2.zero, _medal.width * 0.5f, _rank + 1);
 		
 		ListenForUpdate(Update);
 	}
 	
-	public new void Update()
+	public void Update()
 	{
 		switch(_state)
 		{
@@ -222,14 +222,14 @@ public class Medal : FSpacer
 					scale = _scaleDest;
 					alpha = 1;
 
-					ParticleEmitter p;
-					p = _particleSystem.AddParticleEmitter("Rays", _particleLayerBottom);
-					p.shader = FShader.Additive;
-					Effects.InitEmitter_Medal_Halo_Blast(p, Vector2.zero, 1.2f);
+					ParticleEmitter emitter;
+					emitter = _particleSystem.AddParticleEmitter("Rays", _particleLayerBottom);
+					emitter.shader = FShader.Additive;
+					Effects.InitEmitter_Medal_Halo_Blast(emitter, Vector2.zero, 1.2f);
 					
-					p = _particleSystem.AddParticleEmitter("Particle", _particleLayerBottom);
-					p.shader = FShader.Additive;
-					Effects.InitEmitter_Medal_Star_Blast(p, Vector2.zero, _medal.width * 0.75f);
+					emitter = _particleSystem.AddParticleEmitter("Particle", _particleLayerBottom);
+					emitter.shader = FShader.Additive;
+					Effects.InitEmitter_Medal_Star_Blast(emitter, Vector2.zero, _medal.width * 0.75f);
 
 					// The rest position and 0.25 s are kept for Shake, which jitters by ±2 and
 					// then restores the position.

@@ -19,7 +19,7 @@ public class Particle : FSprite
 	public float radius;
 	public float radiusDelta;
 	public float angle;
-	public float degreesPerSecond;
+	public float radiansPerSecond;
 
 	// Gravity
 	public float radialAcceleration;

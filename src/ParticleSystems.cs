@@ -54,18 +54,16 @@ public class ParticleSystems
 		}
 
 		// get particle and increment particleCount.
-		Particle p = _particles[_particleCount++];
-
-		return p;
+		return _particles[_particleCount++];
 	}
 
 	/// <summary>
-	/// Returns false once the emitter has spawned maxParticles. Each variance is multiplied by its
-	/// own NMRandom.Neg() draw, so related fields vary independently.
+	/// Returns false while the emitter already has maxParticles alive. Each variance is multiplied
+	/// by its own NMRandom.Neg() draw, so related fields vary independently.
 	/// </summary>
 	private bool AddParticle(ParticleEmitter e)
 	{
-		// have we already spawned our max amount of particles?
+		// does the emitter already have its max amount of live particles?
 		if (e.particleCount == e.maxParticles)
 		{
 			return false;
@@ -130,7 +128,7 @@ public class ParticleSystems
 		// lifespan 2 give 50 per second.
 		p.radiusDelta = e.maxRadius / e.particleLifespan;
 		p.angle = NMMath.DegreesToRadians(e.angle + e.angleVariance * NMRandom.Neg());
-		p.degreesPerSecond = NMMath.DegreesToRadians(e.rotatePerSecond + e.rotatePerSecondVariance * NMRandom.Neg());
+		p.radiansPerSecond = NMMath.DegreesToRadians(e.rotatePerSecond + e.rotatePerSecondVariance * NMRandom.Neg());
 		p.radialAcceleration = e.radialAcceleration;
 		p.tangentialAcceleration = e.tangentialAcceleration;
 		
@@ -285,12 +283,12 @@ public class ParticleSystems
 			}
 		}
 
-		int i2 = 0;
+		int particleIndex = 0;
 
 		// update particles
-		while (i2 < _particleCount)
+		while (particleIndex < _particleCount)
 		{
-			Particle p = _particles[i2];
+			Particle p = _particles[particleIndex];
 			ParticleEmitter pe = p.emitter;
 			
 			p.timeLived += time;
@@ -307,7 +305,7 @@ public class ParticleSystems
 				{
 				case ParticleTypes.Radial:
 				{
-					p.angle += p.degreesPerSecond * time;
+					p.angle += p.radiansPerSecond * time;
 					p.radius -= p.radiusDelta * time;
 					
 					Vector2 vCircular;
@@ -356,23 +354,23 @@ public class ParticleSystems
 						vRadial = p.position.normalized;
 					}
 
-					Vector2 vCurrentPos;
-					vCurrentPos.x = vRadial.x;
-					vCurrentPos.y = vRadial.y;
+					Vector2 vTangential;
+					vTangential.x = vRadial.x;
+					vTangential.y = vRadial.y;
 					
 					vRadial *= p.radialAcceleration;
 							
 					// tangential acceleration
-					float tangentRotation = vCurrentPos.x;
+					float radialX = vTangential.x;
 					// Rotating the unit radial vector by 90 degrees, (x, y) to (-y, x), gives the
 					// tangent.
-					vCurrentPos.x = -vCurrentPos.y;
-					vCurrentPos.y = tangentRotation;
+					vTangential.x = -vTangential.y;
+					vTangential.y = radialX;
 
-					vCurrentPos *= p.tangentialAcceleration;
+					vTangential *= p.tangentialAcceleration;
 							
 					// (gravity + radial + tangential) * dt
-					vResult = (vRadial + vCurrentPos + pe.gravity);
+					vResult = (vRadial + vTangential + pe.gravity);
 					vResult *= time;
 					p.direction += vResult;
 							
@@ -410,7 +408,7 @@ public class ParticleSystems
 
 				if (pe.rotationType == RotationTypes.PerSecond)
 				{
-					p.rotation += p.degreesPerSecond * time;
+					p.rotation += p.radiansPerSecond * time;
 				}
 				else // (RotationTypes.StartEnd)
 				{
@@ -421,7 +419,7 @@ public class ParticleSystems
 				p.x = p.position.x - offsetX;
 				p.y = p.position.y - offsetY;
 				
-				i2++;
+				particleIndex++;
 				
 				continue;
 			}
@@ -430,11 +428,11 @@ public class ParticleSystems
 				p.RemoveFromContainer();
 				
 				// swap any dying particles to the very end (quicker loop processing while not handling dead particles)
-				if (i2 != _particleCount - 1)
+				if (particleIndex != _particleCount - 1)
 				{
-					Particle swap = _particles[i2];
+					Particle swap = _particles[particleIndex];
 					
-					_particles[i2] = _particles[_particleCount - 1];
+					_particles[particleIndex] = _particles[_particleCount - 1];
 			
 					_particles[_particleCount - 1] = swap;
 				}
