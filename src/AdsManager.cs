@@ -3,8 +3,8 @@ using Heyzap;
 using System;
 
 /// <summary>
-/// Wraps Heyzap banners, interstitials and rewarded videos and UniRate prompts. Ads stay off until
-/// INTERSTITIALS_START_AFTER_GAME games have been played.
+/// Wraps Heyzap banners, interstitials and rewarded videos and UniRate prompts. Interstitials and
+/// rewarded videos stay off until INTERSTITIALS_START_AFTER_GAME games have been played.
 /// </summary>
 public class AdsManager
 {
@@ -17,7 +17,7 @@ public class AdsManager
 	public bool						bannersActive;
 
 	public delegate void AdsManagerHandler();
-	public event AdsManagerHandler	IncentivizedAdSucces;
+	public event AdsManagerHandler	IncentivizedAdSuccess;
 	public event AdsManagerHandler	IncentivizedAdFailed;
 
 	private bool					_uniRatePromptAllowed;
@@ -180,9 +180,9 @@ public class AdsManager
 
 						_lastIncentivizedAdTime = DateTime.Now;
 
-						if (IncentivizedAdSucces != null)
+						if (IncentivizedAdSuccess != null)
 						{
-							IncentivizedAdSucces();
+							IncentivizedAdSuccess();
 						}
 					}
 					if (adState.Equals("incentivized_result_incomplete"))

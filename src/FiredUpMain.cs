@@ -35,13 +35,13 @@ public class FiredUpMain : MonoBehaviour
 	{		
 		// Reads GL_MAX_TEXTURE_SIZE through the Java GLES20 binding into a one-int IntBuffer.
 		// AndroidJavaClass makes this Android-only.
-		using (AndroidJavaClass cls = new AndroidJavaClass("android.opengl.GLES20"))
+		using (AndroidJavaClass gles20 = new AndroidJavaClass("android.opengl.GLES20"))
 		{
-			using (AndroidJavaClass intClass = new AndroidJavaClass("java.nio.IntBuffer"))
+			using (AndroidJavaClass intBufferClass = new AndroidJavaClass("java.nio.IntBuffer"))
 			{
-				AndroidJavaObject buffer = intClass.CallStatic<AndroidJavaObject>("allocate", 1);
-				int val = cls.GetStatic<int>("GL_MAX_TEXTURE_SIZE");
-				cls.CallStatic("glGetIntegerv", val, buffer);
+				AndroidJavaObject buffer = intBufferClass.CallStatic<AndroidJavaObject>("allocate", 1);
+				int maxTextureSizeParam = gles20.GetStatic<int>("GL_MAX_TEXTURE_SIZE");
+				gles20.CallStatic("glGetIntegerv", maxTextureSizeParam, buffer);
 				return buffer.Call<int>("get", 0);
 			}
 		}
@@ -50,9 +50,9 @@ public class FiredUpMain : MonoBehaviour
 	FutileParams SetupFutile_iOS()
 	{
 		bool isIPad = SystemInfo.deviceModel.Contains("iPad");
-		bool doMultiTouch = isIPad;
+		bool supportsPortraitUpsideDown = isIPad;
 		
-		FutileParams fparams = new FutileParams(false, false, true, doMultiTouch); 
+		FutileParams fparams = new FutileParams(false, false, true, supportsPortraitUpsideDown); 
 		fparams.shouldLerpToNearestResolutionLevel = true; 
 
 		fparams.AddResolutionLevel(480.0f, 	1.0f, 	1.0f,	"_Scale1"); 
@@ -129,7 +129,7 @@ public class FiredUpMain : MonoBehaviour
 		// This must run before Futile.Init, because it writes targetFrameRate into fparams.
 		SetupQualityLevel(fparams);
 
-		Debug.Log(""+SystemInfo.deviceModel);
+		Debug.Log(SystemInfo.deviceModel);
 		Debug.Log("TargetFrameRate: "+fparams.targetFrameRate);
 		Debug.Log("QualityLevel: "+QualitySettings.GetQualityLevel());
 		Debug.Log("AntiAliasing: "+QualitySettings.antiAliasing);

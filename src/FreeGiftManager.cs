@@ -110,8 +110,8 @@ public class FreeGiftManager {
 	}
 
 	/// <summary>
-	/// The settings hold no reminders switch, so reminders stay off: nothing is ever scheduled or
-	/// cleared, and a request for permission leaves them off.
+	/// No reminder is ever scheduled or cleared, and a request for permission switches
+	/// Settings.remindersOn back off.
 	/// </summary>
 	public void SetupNotifications()
 	{

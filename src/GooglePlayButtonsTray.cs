@@ -14,20 +14,20 @@ public class GooglePlayButtonsTray : FContainer
     private float _progress;
     
     private FSliceSprite _background;
-    private float _backgroundWidthHeight;
+    private float _backgroundFullHeight;
     
     private FSpacer _spacer;
     
 	private FButtonScale _buttonLeaderboard;
-	private FButtonScale _buttonAchievents;
+	private FButtonScale _buttonAchievements;
 	
 	private float _xPos;
 	private float _yPos;
 		
-    public GooglePlayButtonsTray(FButtonScale buttonLeaderboard, FButtonScale buttonAchievents)
+    public GooglePlayButtonsTray(FButtonScale buttonLeaderboard, FButtonScale buttonAchievements)
     {
 		_buttonLeaderboard = buttonLeaderboard;
-		_buttonAchievents = buttonAchievents;
+		_buttonAchievements = buttonAchievements;
 		
     	_background = new FSliceSprite("Blank", 100, 100, 10, 10, 10, 10);
         _background.color = Color.black;
@@ -40,7 +40,7 @@ public class GooglePlayButtonsTray : FContainer
         // bottom.
         _spacer.marginBottom = -buttonLeaderboard.sprite.width * 0.5f;
 		_spacer.AddChild(_buttonLeaderboard);
-		_spacer.AddChild(_buttonAchievents);
+		_spacer.AddChild(_buttonAchievements);
 		_spacer.UpdatePositions();
 		
 		AddChild(_spacer);
@@ -52,7 +52,7 @@ public class GooglePlayButtonsTray : FContainer
 	public void Reset() 
 	{
     	_buttonLeaderboard.alpha = 0.0f;
-    	_buttonAchievents.alpha = 0.0f;
+    	_buttonAchievements.alpha = 0.0f;
         _background.alpha = 0.0f;
         _state = GooglePlayButtonsTrayStates.Closed;
         _progress = 0;
@@ -61,10 +61,10 @@ public class GooglePlayButtonsTray : FContainer
     public void Open(float xPos, float yPos)
     {
     	_buttonLeaderboard.alpha = 0.0f;
-    	_buttonAchievents.alpha = 0.0f;
+    	_buttonAchievements.alpha = 0.0f;
     		
     	// Target height is read from the spacer on every Open.
-    	_backgroundWidthHeight = _spacer.height;
+    	_backgroundFullHeight = _spacer.height;
     	_background.width = _buttonLeaderboard.sprite.width - 13;
     	_background.height = 0;
     	_background.alpha = 0;
@@ -95,14 +95,14 @@ public class GooglePlayButtonsTray : FContainer
 				// long.
 				_progress += FiredUpMain.time * 3;
 					
-				_background.height = NMMath.Lerp_ease(0, _backgroundWidthHeight, _progress, EaseMethods.easeMethodInOutSine);
+				_background.height = NMMath.Lerp_ease(0, _backgroundFullHeight, _progress, EaseMethods.easeMethodInOutSine);
 				_background.alpha  = NMMath.Lerp_ease(0, 0.3f, _progress, EaseMethods.easeMethodOutQuint);
 				
 				// Buttons stay hidden for the first half, then fade in. At progress 0.75 the alpha
 				// is 0.5.
 				if (_progress > 0.5f)
 				{
-					_buttonAchievents.alpha = _buttonLeaderboard.alpha = (_progress - 0.5f) * 2.0f;
+					_buttonAchievements.alpha = _buttonLeaderboard.alpha = (_progress - 0.5f) * 2.0f;
 				}
 				
 				x = _xPos;
@@ -121,12 +121,12 @@ public class GooglePlayButtonsTray : FContainer
 			case GooglePlayButtonsTrayStates.Disappearing:
 				_progress += FiredUpMain.time * 3;
 					
-				_background.height = NMMath.Lerp_ease(_backgroundWidthHeight, 0, _progress, EaseMethods.easeMethodInOutSine);
+				_background.height = NMMath.Lerp_ease(_backgroundFullHeight, 0, _progress, EaseMethods.easeMethodInOutSine);
 				_background.alpha  = NMMath.Lerp_ease(0.3f, 0, _progress, EaseMethods.easeMethodOutQuint);
 				
 				// Buttons are fully gone by progress 0.5, before the background finishes
 				// shrinking.
-				_buttonAchievents.alpha = _buttonLeaderboard.alpha = Mathf.Clamp01(1 - _progress * 2.0f);
+				_buttonAchievements.alpha = _buttonLeaderboard.alpha = Mathf.Clamp01(1 - _progress * 2.0f);
 				
 				x = _xPos;
 				y = _yPos - (_background.height * 0.5f);
@@ -135,7 +135,7 @@ public class GooglePlayButtonsTray : FContainer
 				{
 					// Snaps to exact zero when the transition ends.
 					_background.alpha = 0;
-					_buttonAchievents.alpha = _buttonLeaderboard.alpha = 0;
+					_buttonAchievements.alpha = _buttonLeaderboard.alpha = 0;
 					_state = GooglePlayButtonsTrayStates.Closed;
 					_progress = 0;
 				}

@@ -211,9 +211,7 @@ public class LocalAchievements
             totalPercentage += achievement.percentageReported;
         }
 
-        float percentage = Mathf.Clamp01(totalPercentage / maxPercentage) * 100f;
-
-        return percentage;
+        return Mathf.Clamp01(totalPercentage / maxPercentage) * 100f;
     }
 
     /// <summary>

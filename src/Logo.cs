@@ -137,8 +137,8 @@ public class Logo : FContainer
 			SoundPlayer.instance.PauseMusic();
 			AdsManager.instance.ShowIncentivizedAd();
 			// Taken off first, so presses on later game-over screens don't add it again.
-			AdsManager.instance.IncentivizedAdSucces -= ResumeMusicAfterAd;
-			AdsManager.instance.IncentivizedAdSucces += ResumeMusicAfterAd;
+			AdsManager.instance.IncentivizedAdSuccess -= ResumeMusicAfterAd;
+			AdsManager.instance.IncentivizedAdSuccess += ResumeMusicAfterAd;
 			AdsManager.instance.IncentivizedAdFailed -= ResumeMusicAfterAd;
 			AdsManager.instance.IncentivizedAdFailed += ResumeMusicAfterAd;
 

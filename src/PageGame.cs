@@ -309,7 +309,7 @@ public class PageGame : Page, FCapturedTouchableInterface, FSingleTouchableInter
 			FiredUpMain.instance.Flash();
 		};
 		
-		AdsManager.instance.IncentivizedAdSucces += () =>
+		AdsManager.instance.IncentivizedAdSuccess += () =>
 		{
 			_logo.GiveVideoGift();
 		};

@@ -196,7 +196,7 @@ public class ScoresGraph : FSpacer, FCapturedTouchableInterface, FSingleTouchabl
 		}
 	}
 
-	public new void Update()
+	public void Update()
 	{
 		if (_touched && _bars.Count > 0)
 		{

@@ -101,8 +101,8 @@ public class Screenshot : FContainer
 				// Expand border.
 				_border.width = _screenshot.width * 1.15f;
 				float borderSpacing = _border.width - _screenshot.width;
-				// The border keeps the same absolute margin on both axes, taken from the 15% width
-				// growth.
+				// The border's height adds 15% of the visible height plus the width margin, so its
+				// vertical margin is twice its horizontal one.
 				_border.height = (_screenshot.height * ratio) * 1.15f + borderSpacing;
 
 				// Adjust to top.
@@ -125,7 +125,7 @@ public class Screenshot : FContainer
 		return false;
 	}
 
-	public new void Update()
+	public void Update()
 	{
 		float time = FiredUpMain.time;
 		switch (_state)

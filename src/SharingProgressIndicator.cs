@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SharingProgressIndicator : FContainer
 {
-	private float _progressIndicatorProgress;
+	private float _progressIndicatorRotation;
 	
 	private FButton _button;
 	private FSprite _progressIndicator;
@@ -47,7 +47,7 @@ public class SharingProgressIndicator : FContainer
 		
 		_progressIndicator.alpha = alpha;
 		// Spins at 100 degrees per unit of FiredUpMain.time, e.g. 0.5 gives 50 degrees.
-		_progressIndicatorProgress += FiredUpMain.time * 100.0f;
-		_progressIndicator.rotation = _progressIndicatorProgress;
+		_progressIndicatorRotation += FiredUpMain.time * 100.0f;
+		_progressIndicator.rotation = _progressIndicatorRotation;
 	}
 }

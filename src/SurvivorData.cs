@@ -106,25 +106,25 @@ public class SurvivorData {
 	}
 
 	public void Init() {
-		TextAsset tA = (TextAsset)Resources.Load("Data/Citizens", typeof(TextAsset));
+		TextAsset citizensAsset = (TextAsset)Resources.Load("Data/Citizens", typeof(TextAsset));
 
 		// Citizens.json
-		Dictionary<string, object> dict = (Dictionary<string, object>)MiniJsonExtensions.dictionaryFromJson(tA.text); 
-		Dictionary<string, object> backgrounds = (Dictionary<string, object>)dict["Citizens"];
+		Dictionary<string, object> dict = MiniJsonExtensions.dictionaryFromJson(citizensAsset.text); 
+		Dictionary<string, object> citizens = (Dictionary<string, object>)dict["Citizens"];
 
-		foreach (KeyValuePair<string, object> element in backgrounds) { 
-			string survivorId = element.Key;
+		foreach (KeyValuePair<string, object> citizen in citizens) { 
+			string survivorId = citizen.Key;
 
-			IDictionary elementInfo = (IDictionary)element.Value;
-			string elementName = (string)elementInfo["element"];
-			int price = int.Parse(elementInfo["price"].ToString());
-			bool unlockable = bool.Parse(elementInfo["unlockable"].ToString());
+			IDictionary citizenInfo = (IDictionary)citizen.Value;
+			string elementName = (string)citizenInfo["element"];
+			int price = int.Parse(citizenInfo["price"].ToString());
+			bool unlockable = bool.Parse(citizenInfo["unlockable"].ToString());
 
 			AddSurvivorInfo(survivorId, elementName, price, unlockable);
 		}
 
 		// Clean up
-		Resources.UnloadAsset(tA);
+		Resources.UnloadAsset(citizensAsset);
 	}
 
 	public SurvivorInfo GetSurvivorInfo(int idx) {

@@ -15,7 +15,7 @@ public class AdsTests
 		Stats.instance.nextIncentivizedAdCount = 1;
 		Stats.instance.nextInterstitialAdCount = 2;
 		int successes = 0;
-		AdsManager.instance.IncentivizedAdSucces += () => successes++;
+		AdsManager.instance.IncentivizedAdSuccess += () => successes++;
 
 		run.Run("tap 0 -100", "wait 3", "hold 0 -100 15", "wait 10");
 		Assert.Equal(0, Stats.instance.nextIncentivizedAdCount);
