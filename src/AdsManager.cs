@@ -33,7 +33,7 @@ public class AdsManager
 		NoodleNewsClient.StartSession("google");
 		NoodleNewsClient.ShowPushCampaign();
 
-		// Initialize HeyZap SDK.
+		// Initialize Heyzap SDK.
 		HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", HeyzapAds.FLAG_NO_OPTIONS);
 
 		// Setup multi-language prompts.

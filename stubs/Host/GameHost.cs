@@ -47,19 +47,19 @@ public class GameHost
 	{
 		int hash = line.IndexOf('#');
 		if (hash >= 0) line = line.Substring(0, hash);
-		string[] a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		if (a.Length == 0 || hasQuit) return;
+		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || hasQuit) return;
 
-		switch (a[0] + "/" + (a.Length - 1))
+		switch (words[0] + "/" + (words.Length - 1))
 		{
-		case "wait/1": Wait(Number(a[1])); break;
-		case "down/2": Touch(Point(a[1], a[2]), TouchPhase.Began); break;
-		case "move/2": Touch(Point(a[1], a[2]), TouchPhase.Moved); break;
+		case "wait/1": Wait(Number(words[1])); break;
+		case "down/2": Touch(Point(words[1], words[2]), TouchPhase.Began); break;
+		case "move/2": Touch(Point(words[1], words[2]), TouchPhase.Moved); break;
 		case "up/0": if (Input.touchCount > 0) Touch(Input.GetTouch(0).position, TouchPhase.Ended); break;
-		case "tap/2": Run("down " + a[1] + " " + a[2]); Run("up"); break;
-		case "hold/3": Run("down " + a[1] + " " + a[2]); Wait(Number(a[3])); Run("up"); break;
+		case "tap/2": Run("down " + words[1] + " " + words[2]); Run("up"); break;
+		case "hold/3": Run("down " + words[1] + " " + words[2]); Wait(Number(words[3])); Run("up"); break;
 		case "key/1":
-			if (a[1] != "escape") throw new FormatException("unknown key: " + a[1]);
+			if (words[1] != "escape") throw new FormatException("unknown key: " + words[1]);
 			Engine.PressKey(KeyCode.Escape);
 			Frame();
 			break;
@@ -67,7 +67,7 @@ public class GameHost
 		case "resume/0": Resume(); break;
 		case "later/1":
 			Pause();
-			Engine.deviceClockOffset += TimeSpan.FromHours(Number(a[1]));
+			Engine.deviceClockOffset += TimeSpan.FromHours(Number(words[1]));
 			Resume();
 			break;
 		case "screen/0": _output.WriteLine(Futile.instance.DescribeScreen().TrimEnd('\n')); break;
